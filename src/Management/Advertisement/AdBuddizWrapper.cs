@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace Management.Advertisement
+{
+    public class AdBuddizWrapper :AdvertisementWrapper
+    {
+
+        public AdBuddizWrapper() : base()
+        {
+            
+        }
+
+        public override void Initialize()
+        {
+            // Must run before readiness checks or showing.
+            AdBuddizBinding.init();
+        }
+
+        public override bool IsFullscreenAvaliable()
+        {
+            return AdBuddizBinding.isReadyToShowAd();
+        }
+
+        public override void ShowFullscreen()
+        {
+            // Readiness is checked again here, so calling this with no ad loaded does nothing
+            // rather than reaching showAd.
+            if(AdBuddizBinding.isReadyToShowAd())
+                AdBuddizBinding.showAd();
+        }
+    }
+}
