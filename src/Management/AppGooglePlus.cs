@@ -63,7 +63,7 @@ namespace Management
 					{
 						// ActionEarn is not followed by an explicit save here. Only repeat
 						// sign-ins save directly.
-						UserInterface.UserInterfaceHelper.Managers.Profiles.Save(true);
+						UserInterface.UserInterfaceHelper.Managers.Profiles.Save(true, false);
 					}
 
 					// Order matters: unlocked achievements are first merged into the profile, then
@@ -81,7 +81,7 @@ namespace Management
 					if (Application.internetReachability != NetworkReachability.NotReachable)
 					{
 						UserInterface.UserInterfaceHelper.Managers.Profiles.Player.GooglePlusAutoSignIn = false;
-						UserInterface.UserInterfaceHelper.Managers.Profiles.Save(true);
+						UserInterface.UserInterfaceHelper.Managers.Profiles.Save(true, false);
 					}
 				}
 
@@ -241,7 +241,7 @@ namespace Management
 
 			if (AchievementsToUpdate.Count == 0)
 			{
-				UserInterface.UserInterfaceHelper.Managers.Profiles.Save(true);
+				UserInterface.UserInterfaceHelper.Managers.Profiles.Save(true, false);
 			}
 		}
 

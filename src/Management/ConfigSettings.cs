@@ -165,13 +165,13 @@ namespace Management
         /// <summary>
         /// Подтверждается ли действия после просмотра видео
         /// </summary>
-        [XmlAttribute("h")]
+        [XmlAttribute("k")]
         public bool FlashbackAfterVideo;
 
         /// <summary>
         /// Подтверждается ли действия после просмотра видео
         /// </summary>
-        [XmlAttribute("i")]
+        [XmlAttribute("l")]
         public bool SkipLevelAfterVideo;
     }
 }

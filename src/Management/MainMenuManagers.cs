@@ -61,10 +61,11 @@ namespace Management
             // Движок.
             Runner = Object.FindObjectOfType(typeof(AppRunner)) as AppRunner;
             Profiles = Object.FindObjectOfType(typeof(ProfileManager)) as ProfileManager;
-            // Missing components are only logged. The next lines then dereference them and throw.
+            // Missing components are logged and nothing is initialized.
             if (Runner == null || Profiles == null)
             {
                 Debug.LogError("Couldn't find required components (AppRunner or ProfileManager)!");
+                return;
             }
 
             // Инициализируем профиль.

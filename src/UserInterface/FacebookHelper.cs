@@ -1,6 +1,5 @@
 namespace UserInterface
 {
-    using Global;
     using Management;
     using Plugins.Google.Analytics;
     using System.Collections;
@@ -224,7 +223,7 @@ namespace UserInterface
                     Management.AppRunner.Rate(Management.AppRunner.RatingSystemStarterType.FacebookInvite);
 
                     // Начисление вознаграждения за приглашение
-                    Managers.Profiles.ActionEarn(invitations * Managers.Runner.Config.Settings.Facebook.InviteReward, 0, 0);
+                    Managers.Profiles.ActionEarn(0, invitations * Managers.Runner.Config.Settings.Facebook.InviteReward, 0);
 
                     // Coins are InviteReward per invited friend, e.g. 3 invitations at a reward of
                     // 50 earn 150. The analytics value is the invitation count, not the coins.

@@ -8,7 +8,6 @@ using Management.Advertisement;
 using Plugins.Google.Analytics;
 using Profiles;
 using UnityEngine;
-using UserInterface.Managers;
 using Random = UnityEngine.Random;
 using Stages;
 
@@ -344,7 +343,7 @@ namespace UserInterface
 
                 case GameRunInfo.ParkActionType.Parked:
                     Title.text = GameLocalization.Game.Finish.TitleSuccess;
-                    TutorialLabel.text = _successLabels[Random.Range(0, _successLabels.Length - 1)];
+                    TutorialLabel.text = _successLabels[Random.Range(0, _successLabels.Length)];
                     break;
 
                 case GameRunInfo.ParkActionType.TooSlow:

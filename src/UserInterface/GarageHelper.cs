@@ -5,8 +5,6 @@ using System.Linq;
 using Base;
 using Cars;
 using GameLocalization;
-using Management.Options;
-using Objects.Configs;
 using Profiles;
 using UnityEngine;
 using Application = UnityEngine.Application;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Base;
-using Gameplay;
 using Management;
 using Profiles;
 using UnityEngine;

@@ -218,18 +218,17 @@ namespace UserInterface
             // Reseeding from whole seconds means gifts opened within the same second draw the same
             // number.
             UnityEngine.Random.seed = (Int32)Time.time;
-            // r is 0 to 99. The branches below give 50% stars, 15% coins, 15% free flashback, 5%
-            // refuel, 4% repair and 1% skip level. Values 50 to 59 match no branch, so nothing is
-            // granted and the sprite is whatever was shown before.
+            // r is 0 to 99. The branches below give 60% stars, 15% coins, 15% free flashback, 5%
+            // refuel, 4% repair and 1% skip level.
             Int32 r = UnityEngine.Random.Range(0, 100);
 
-            if (r >= 0 && r < 50)
+            if (r >= 0 && r < 60)
             {
                 GiftChoosen.spriteName = GiftStars;
                 Int32 amount = 0;
-                // Stars: r 0-4 gives 10, 6-14 gives 7, everything else gives 3, including r 5.
+                // Stars: r 0-4 gives 10, 5-14 gives 7, everything else gives 3.
                 if (r >= 0 && r < 5) amount = 10;
-                else if (r >= 6 && r < 15) amount = 7;
+                else if (r >= 5 && r < 15) amount = 7;
                 else amount = 3; 
 
                 // Scaled by PlayerLevel minus gifts still unopened, e.g. level 5 with 2 gifts left

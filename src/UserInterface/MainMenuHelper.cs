@@ -1,8 +1,6 @@
 namespace UserInterface
 {
     using Base;
-    using Controls;
-    using Global;
     using JetBrains.Annotations;
     using Management;
     using Plugins.Google.Analytics;

@@ -5,11 +5,8 @@ namespace UserInterface
     using Profiles;
     using System.Collections;
     using UnityEngine;
-    using RegularAppRunner;
     using Management;
-    using Global;
     using JetBrains.Annotations;
-    using Controls;
 
     /// <summary>
     /// <see cref="UserInterface.OptionsHelper"/>

@@ -192,6 +192,7 @@ namespace UserInterface
                 GoalTime.text = BaseBehaviour.FormatTime(_refTimes.First);
                 _lastStarsCount = 3;
                 TrophyIcon.spriteName = TrophyGoldName;
+                UnlimitedTimeIcon.enabled = false;
             }
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using Base;
-using Gameplay;
 using Management;
 using Profiles;
 using UnityEngine;
@@ -234,9 +233,8 @@ namespace UserInterface
             Managers.Runner.GameMode = AppRunner.GameModeType.ValetParking;
             Managers.Runner.Car = _car;
             Managers.Runner.Stage = AppRunner.GameConfig.Settings.ValetParking.Stages[Random.Range(0, AppRunner.GameConfig.Settings.ValetParking.Stages.Count)];
-            // Random.Range with ints excludes the upper bound, so the stage's last level is never
-            // picked.
-            Managers.Runner.Level = Random.Range(1, Managers.Runner.Config.Stages.FirstOrDefault(s => s.Type == Managers.Runner.Stage).Levels);
+            // Random.Range with ints excludes the upper bound, so + 1 lets the last level be picked.
+            Managers.Runner.Level = Random.Range(1, Managers.Runner.Config.Stages.FirstOrDefault(s => s.Type == Managers.Runner.Stage).Levels + 1);
 
             AppRunner.CarInfo.Type = _car;
             // A temporary car with random paint, rims and upgrade levels 0 to 2 is built; it is

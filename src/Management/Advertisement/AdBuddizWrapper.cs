@@ -21,7 +21,7 @@ namespace Management.Advertisement
             return AdBuddizBinding.isReadyToShowAd();
         }
 
-        public override void ShowFullscreen()
+        public override void ShowFullscreen(UserInterface.UserInterfaceHelper.SceneType? sceneAfter)
         {
             // Readiness is checked again here, so calling this with no ad loaded does nothing
             // rather than reaching showAd.

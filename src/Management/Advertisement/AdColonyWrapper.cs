@@ -1,6 +1,6 @@
 using System;
 using Base;
-using UserInterface.UserInterfaceHelper;
+using static UserInterface.UserInterfaceHelper;
 using UnityEngine;
 
 namespace Management.Advertisement

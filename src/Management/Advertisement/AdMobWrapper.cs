@@ -2,7 +2,7 @@ using System;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UserInterface;
-using UserInterface.UserInterfaceHelper;
+using static UserInterface.UserInterfaceHelper;
 
 namespace Management.Advertisement
 {
@@ -78,9 +78,9 @@ namespace Management.Advertisement
         /// </summary>
         public override void ShowFullscreen(SceneType? sceneAfter)
         {
+            _sceneAfter = sceneAfter;
             if (_interstitial.IsLoaded())
             {
-                _sceneAfter = sceneAfter;
                 _interstitial.Show();
             }
             else

@@ -2,7 +2,7 @@ using System;
 using Profiles;
 using UnityEngine;
 using UserInterface;
-using UserInterface.UserInterfaceHelper;
+using static UserInterface.UserInterfaceHelper;
 
 namespace Management.Advertisement
 {
@@ -116,7 +116,7 @@ namespace Management.Advertisement
             if (reward < Managers.Runner.Config.Settings.Advertising.VideoReward)
                 reward = Managers.Runner.Config.Settings.Advertising.VideoReward;
 
-            Managers.Profiles.ActionEarn(reward);
+            Managers.Profiles.ActionEarn(reward, 0, 0);
             AppRunner.Achieve(AppRunner.AchievementsTypes.TotalStars);
         }
     }

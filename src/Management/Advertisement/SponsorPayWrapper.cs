@@ -1,5 +1,5 @@
 using SponsorPay;
-using UserInterface.UserInterfaceHelper;
+using static UserInterface.UserInterfaceHelper;
 
 namespace Management.Advertisement
 {
@@ -86,7 +86,7 @@ namespace Management.Advertisement
         public void OnSPDeltaOfCoinsReceived(double deltaOfCoins, string lastTransactionId)
         {
             // The delta is cast to int and any fraction is dropped, so 2.9 pays 2.
-            Managers.Profiles.ActionEarn((int)deltaOfCoins);
+            Managers.Profiles.ActionEarn((int)deltaOfCoins, 0, 0);
         }
 
         public void OnSPDeltaOfCoinsRequestFailed(RequestError error)

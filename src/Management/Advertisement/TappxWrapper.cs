@@ -1,6 +1,6 @@
 using UnityEngine;
 using UserInterface;
-using UserInterface.UserInterfaceHelper;
+using static UserInterface.UserInterfaceHelper;
 
 namespace Management.Advertisement
 {
@@ -86,9 +86,9 @@ namespace Management.Advertisement
 
         public override void ShowFullscreen(SceneType? sceneAfter)
         {
+            _sceneAfter = sceneAfter;
             if (IsFullscreenAvaliable())
             {
-                _sceneAfter = sceneAfter;
                 _interstitialControl.Call("showInterstitial");
                 // The banner is hidden and the quit-ad flag set right away, because this wrapper
                 // handles no opened callback.
