@@ -1,0 +1,143 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Management;
+using UnityEngine;
+using UserInterface;
+
+namespace Host
+{
+    /// <summary>
+    /// The start: loads the menu scene, then reads the player's input from standard input, one line
+    /// each, and prints what the screen shows after each line.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main()
+        {
+            Scenes.Start();
+            Console.WriteLine(Screen());
+            string line;
+            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                if (line.Trim().Length == 0)
+                {
+                    continue;
+                }
+
+                try
+                {
+                    Execute(line);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("error: " + e.Message);
+                }
+
+                Console.WriteLine(Screen());
+            }
+
+            return 0;
+        }
+
+        /// <summary>
+        /// Runs one input line: tap, back, pause, resume, wait, park, crash or slow. The frames that
+        /// follow let the switch between windows finish.
+        /// </summary>
+        public static void Execute(string line)
+        {
+            var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            switch (words[0])
+            {
+                case "tap":
+                    Tap(words[1], words[2], words.Length > 3 ? words[3] : null);
+                    break;
+                case "back":
+                    Engine.PressKey(KeyCode.Escape);
+                    break;
+                case "pause":
+                case "resume":
+                    Engine.ApplicationPause(words[0] == "pause");
+                    Engine.ApplicationFocus(words[0] == "resume");
+                    break;
+                case "wait":
+                    Engine.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                    return;
+                case "park":
+                case "crash":
+                case "slow":
+                    var manager = (Stages.GameManager)UnityEngine.Object.FindObjectOfType(typeof(Stages.GameManager));
+                    if (manager == null)
+                    {
+                        throw new InvalidOperationException("no game is running");
+                    }
+
+                    manager.SendMessage(words[0] == "park" ? "OnParked" : words[0] == "crash" ? "OnCrashed" : "OnTooSlow");
+                    break;
+                default:
+                    throw new InvalidOperationException("unknown input: " + words[0]);
+            }
+
+            Engine.Wait(1.5f);
+        }
+
+        /// <summary>
+        /// A tap on a button sends the button's message to its window's object, as NGUI's
+        /// UIButtonMessage does. The argument is a scene name or the name of a button object.
+        /// </summary>
+        public static void Tap(string window, string handler, string argument)
+        {
+            var target = Find(window) ?? throw new InvalidOperationException("no window " + window);
+            if (argument == null)
+            {
+                target.SendMessage(handler);
+                return;
+            }
+
+            var parameter = target.GetComponents<MonoBehaviour>()
+                .Select(c => c.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                .FirstOrDefault(m => m != null && m.GetParameters().Length == 1)?.GetParameters()[0].ParameterType;
+            object value = argument;
+            if (parameter == typeof(GameObject))
+            {
+                value = Find(argument) ?? new GameObject(argument);
+            }
+            else if (parameter != null && parameter.IsEnum)
+            {
+                value = Enum.Parse(parameter, argument);
+            }
+            else if (parameter != null && parameter != typeof(string))
+            {
+                value = Convert.ChangeType(argument, parameter, System.Globalization.CultureInfo.InvariantCulture);
+            }
+
+            target.SendMessage(handler, value);
+        }
+
+        /// <summary>The active object of that name, the active ones first.</summary>
+        public static GameObject Find(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>()
+                .Where(g => g.name == name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+        }
+
+        /// <summary>The active window and the text of the visible labels of every window that shows.</summary>
+        public static string Screen()
+        {
+            var text = new StringBuilder();
+            var menu = UserInterfaceHelper.Managers?.Menu;
+            var scene = menu is AppMenu appMenu ? appMenu.ActiveScene : menu is AppGameGui gui ? gui.ActiveScene : UserInterfaceHelper.SceneType.None;
+            text.AppendLine("[" + Application.loadedLevelName + "] " + scene);
+            foreach (var window in UnityEngine.Object.FindObjectsOfType(typeof(UserInterfaceHelper)).Cast<UserInterfaceHelper>().Where(w => w.IsVisible))
+            {
+                var labels = window.GetComponentsInChildren<UILabel>()
+                    .Where(l => l.enabled && l.gameObject.activeInHierarchy && !string.IsNullOrEmpty(l.text))
+                    .Select(l => l.text);
+                text.AppendLine("  " + window.name + ": " + string.Join(" | ", labels));
+            }
+
+            return text.ToString().TrimEnd();
+        }
+    }
+}

@@ -1,0 +1,24 @@
+namespace Management
+{
+    // Settings sections the code declares but reads nothing from yet.
+
+    [System.Serializable]
+    public class SettingsCoreLoop
+    {
+    }
+
+    [System.Serializable]
+    public class SettingsStages
+    {
+    }
+
+    [System.Serializable]
+    public class SettingsGoogleAnalytics
+    {
+    }
+
+    [System.Serializable]
+    public class SettingsLimitedOffer
+    {
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the Vungle Unity plugin 2.x: rewarded video, watched to the end when played.
+using System;
+
+public static class Vungle
+{
+    /// <summary>Length in seconds of the video the stand-in plays.</summary>
+    public static double VideoLength = 15;
+    public static bool SoundEnabled = true;
+    private static bool _initialized;
+
+    /// <summary>(time watched, total duration) once a video ends.</summary>
+    public static event Action<double, double> onAdViewedEvent;
+
+    public static void init(string androidAppId, string iosAppId) { _initialized = true; }
+
+    public static bool isAdvertAvailable() { return _initialized; }
+
+    public static void setSoundEnabled(bool enabled) { SoundEnabled = enabled; }
+
+    public static void playAd(bool incentivized, string user, int orientation)
+    {
+        if (_initialized) onAdViewedEvent?.Invoke(VideoLength, VideoLength);
+    }
+}

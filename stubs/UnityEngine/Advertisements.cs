@@ -1,0 +1,33 @@
+// Stand-in for the Unity Ads 1.x SDK (UnityEngine.Advertisements): a video is ready once initialized and plays to the end.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult { Failed, Skipped, Finished }
+
+    public class ShowOptions
+    {
+        public bool pause { get; set; }
+        public Action<ShowResult> resultCallback { get; set; }
+    }
+
+    public static class Advertisement
+    {
+        public enum DebugLevel { None = 0, Error = 1, Warning = 2, Info = 4, Debug = 8 }
+
+        private static bool _initialized;
+
+        public static DebugLevel debugLevel { get; set; }
+        public static bool allowPrecache { get; set; }
+
+        public static void Initialize(string appId, bool testMode = false) => _initialized = true;
+
+        public static bool isReady(string zoneId = null) => _initialized;
+
+        public static void Show(string zoneId = null, ShowOptions options = null)
+        {
+            Engine.Log.Add("UnityAds Show " + zoneId);
+            options?.resultCallback?.Invoke(_initialized ? ShowResult.Finished : ShowResult.Failed);
+        }
+    }
+}
