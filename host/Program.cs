@@ -115,11 +115,10 @@ namespace Host
             target.SendMessage(handler, value);
         }
 
-        /// <summary>The active object of that name, the active ones first.</summary>
+        /// <summary>The object of that name, the active ones first.</summary>
         public static GameObject Find(string name)
         {
-            return UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>()
-                .Where(g => g.name == name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+            return Engine.Objects.Where(g => g.name == name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
         }
 
         /// <summary>The active window and the text of the visible labels of every window that shows.</summary>

@@ -10,7 +10,7 @@ namespace Host
     /// The two scenes as the scene files would hold them: the objects, their components and the
     /// inspector values. Unset references are filled the way a scene fills them.
     /// </summary>
-    public static class Scenes
+    public static partial class Scenes
     {
         /// <summary>Registers the scenes with the engine stand-in and loads the menu scene.</summary>
         public static void Start()
@@ -18,7 +18,7 @@ namespace Host
             Engine.RegisterScene(AppRunner.MenuSceneName, BuildMenu);
             Engine.RegisterScene(AppRunner.GameSceneName, BuildGame);
             Application.LoadLevel(AppRunner.MenuSceneName);
-            Engine.Frames(2);
+            Engine.Wait(1);
         }
 
         /// <summary>
@@ -67,6 +67,9 @@ namespace Host
             BuildRunner();
             var menu = new GameObject("AppMenu").AddComponent<AppMenu>();
             SetMenu(menu);
+            SetMainMenu(menu);
+            SetGarage(menu);
+            SetSideWindows(menu);
         }
 
         private static void BuildGame()
@@ -74,6 +77,7 @@ namespace Host
             BuildRunner();
             var gui = new GameObject("AppGameGui").AddComponent<AppGameGui>();
             SetMenu(gui);
+            SetGameGui(gui);
             Engine.FillReferences(new GameObject("GameManager").AddComponent<Stages.GameManager>());
         }
 
@@ -81,11 +85,27 @@ namespace Host
         private static void SetMenu(AppBaseMenu menu)
         {
             Engine.FillReferences(menu);
+            menu.GuiRoot.AddComponent<UIRoot>();
             menu.PixelPerfectWidth = 1280;
             menu.SoundClick = new AudioClip { name = "click" };
             menu.SoundError = new AudioClip { name = "error" };
             menu.SoundBack = new AudioClip { name = "back" };
+            var windows = menu.GetComponentsInChildren<UserInterface.UserInterfaceHelper>(true);
+            SetToolbar(windows.OfType<UserInterface.ToolbarHelper>().First());
+            SetLevelPicker(windows.OfType<UserInterface.LevelPickerHelper>().First());
+            SetOptions(windows.OfType<UserInterface.OptionsHelper>().First());
+            SetLevelUp(windows.OfType<UserInterface.LevelUpHelper>().First());
         }
+
+        // The inspector values of each part, in Scenes.<part>.cs; a part with none leaves its method out.
+        static partial void SetMainMenu(AppMenu menu);
+        static partial void SetGarage(AppMenu menu);
+        static partial void SetSideWindows(AppMenu menu);
+        static partial void SetGameGui(AppGameGui gui);
+        static partial void SetToolbar(UserInterface.ToolbarHelper toolbar);
+        static partial void SetLevelPicker(UserInterface.LevelPickerHelper picker);
+        static partial void SetOptions(UserInterface.OptionsHelper options);
+        static partial void SetLevelUp(UserInterface.LevelUpHelper levelUp);
 
         private static T Load<T>(string name)
         {

@@ -116,7 +116,7 @@ namespace Management
                 }, true);
             }
 
-            yield return StartCoroutine(Toolbar.Show(true));
+            StartCoroutine(Toolbar.Show(true));
 
             var first = Managers.Runner.InitialScene == SceneType.None ? MainScene : Managers.Runner.InitialScene;
             var second = Managers.Runner.InitialScene2;

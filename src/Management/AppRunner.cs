@@ -197,17 +197,11 @@ namespace Management
         }
 
         /// <summary>
-        /// Rebuilds CarInfo for Car from the profile; a car model already loaded for this type is
-        /// kept.
+        /// Rebuilds CarInfo for Car from the profile. The loaded model stays: the garage compares its
+        /// type with the new one and replaces it.
         /// </summary>
         public void UpdateCarInfo(ProfilePlayer player)
         {
-            if (CarInfo.Type != Car)
-            {
-                CarInfo.Prefab = null;
-                CarInfo.Parts = null;
-            }
-
             CarInfo.Type = Car;
             CarInfo.Owned = player.UnlockedCars.FirstOrDefault(c => c.Type == Car);
             CarInfo.Config = Config.Cars == null ? null : Config.Cars.FirstOrDefault(c => c.Type == Car);

@@ -90,7 +90,7 @@ namespace Stages
             if (Managers.Runner.GameMode == AppRunner.GameModeType.TimeAttack)
             {
                 _gui.Toolbar.TimeAttack.Refresh(_time);
-                if (_time > _times.Third && !_gui.Toolbar.TimeAttack.UnlimitedTimePowerUp)
+                if (_times.Third > 0f && _time > _times.Third && !_gui.Toolbar.TimeAttack.UnlimitedTimePowerUp)
                 {
                     OnTooSlow();
                 }
@@ -317,16 +317,16 @@ namespace Stages
         /// <summary>
         /// The car has stopped in its parking place.
         /// </summary>
-        public void OnParked(float distance = 0f)
+        public void OnParked()
         {
             if (EndRun())
             {
                 Parked = true;
-                Finish(distance);
+                Finish();
             }
         }
 
-        public void OnCrashed(float distance = 0f)
+        public void OnCrashed()
         {
             if (!EndRun())
             {
@@ -341,15 +341,15 @@ namespace Stages
                 _gui.Toolbar.RefreshFuelRepairs();
             }
 
-            Finish(distance);
+            Finish();
         }
 
-        public void OnTooSlow(float distance = 0f)
+        public void OnTooSlow()
         {
             if (EndRun())
             {
                 TooSlow = true;
-                Finish(distance);
+                Finish();
             }
         }
 
@@ -389,7 +389,7 @@ namespace Stages
         /// try and per level of a completed stage; a new best time pays WorldsBestCoins and
         /// WorldsBestExperience; valet parking pays the paycheck and the streak bonus in coins.
         /// </summary>
-        private void Finish(float distance)
+        private void Finish()
         {
             var runner = Managers.Runner;
             var economy = runner.Config.Settings.Economy;
@@ -400,8 +400,7 @@ namespace Stages
                 CarType = runner.Car,
                 LevelNumber = runner.Level,
                 LastLevel = runner.GameMode != AppRunner.GameModeType.ValetParking && runner.Level >= _levels,
-                BestTimeNew = _time,
-                LevelDistance = distance
+                BestTimeNew = _time
             };
 
             info.ParkAction = Parked

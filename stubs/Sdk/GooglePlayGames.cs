@@ -20,8 +20,6 @@ namespace GooglePlayGames
 
         private bool _signedIn;
 
-        public static PlayGamesPlatform Activate() { return Instance; }
-
         public bool IsAuthenticated() { return _signedIn; }
 
         public void Authenticate(Action<bool> callback)

@@ -53,6 +53,9 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
+        /// <summary>Every live scene object, the inactive ones too (the host finds windows by name).</summary>
+        public static IEnumerable<GameObject> Objects => objects.Where(g => !g.asset && !g.destroyed).ToList();
+
         public static void RegisterPrefab(string name, GameObject prefab)
         {
             foreach (var g in prefab.Tree(true)) g.asset = true;
