@@ -60,6 +60,8 @@ namespace Host
                 Engine.FillReferences(wrapper);
                 ads.Wrappers.Add(wrapper);
             }
+
+            SetAds(ads);
         }
 
         private static void BuildMenu()
@@ -78,6 +80,7 @@ namespace Host
             var gui = new GameObject("AppGameGui").AddComponent<AppGameGui>();
             SetMenu(gui);
             SetGameGui(gui);
+            SetFinish(gui.GameGui.WindowFinish);
             Engine.FillReferences(new GameObject("GameManager").AddComponent<Stages.GameManager>());
         }
 
@@ -102,6 +105,8 @@ namespace Host
         static partial void SetGarage(AppMenu menu);
         static partial void SetSideWindows(AppMenu menu);
         static partial void SetGameGui(AppGameGui gui);
+        static partial void SetFinish(UserInterface.GameGuiFinishHelper finish);
+        static partial void SetAds(AppAdvertisement ads);
         static partial void SetToolbar(UserInterface.ToolbarHelper toolbar);
         static partial void SetLevelPicker(UserInterface.LevelPickerHelper picker);
         static partial void SetOptions(UserInterface.OptionsHelper options);

@@ -49,6 +49,9 @@ namespace UnityEngine
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Application.loadedLevelName = "";
             Log.Clear();
+            // The SDK stand-ins keep their own state in statics: each such class has an internal static ResetState().
+            foreach (var reset in typeof(Engine).Assembly.GetTypes().Select(t => t.GetMethod("ResetState", BindingFlags.Static | BindingFlags.NonPublic, Type.EmptyTypes)).Where(m => m != null))
+                reset.Invoke(null, null);
         }
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
