@@ -118,7 +118,7 @@ namespace Host
         /// <summary>The object of that name, the active ones first.</summary>
         public static GameObject Find(string name)
         {
-            return Engine.Objects.Where(g => g.name == name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+            return Engine.Objects.Where(g => g.name == name).OrderBy(g => g.GetComponent<UserInterfaceHelper>() != null ? 0 : 1).ThenBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
         }
 
         /// <summary>The active window and the text of the visible labels of every window that shows.</summary>

@@ -100,7 +100,7 @@ namespace Management
             // Инициализируем менеджеры.
             Managers.Initialize();
 
-            NGUITools.soundVolume = 1;
+            NGUITools.soundVolume = Managers.Profiles.Options.Sound.MuteSound ? 0 : 1;
         }
 
         /// <summary>

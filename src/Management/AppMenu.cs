@@ -87,6 +87,13 @@ namespace Management
                 Toolbar.TimeAttack.TrophyGoldName,
             };
 
+            // Options.Language is the name the options' language list stored (a language file);
+            // the default, "lang_en", was never picked and keeps NGUI's starting language, English.
+            if (Managers.Profiles.Options.Language != new Profiles.ProfileOptions().Language)
+            {
+                Localization.instance.currentLanguage = Managers.Profiles.Options.Language;
+            }
+
             var player = Managers.Profiles.Player;
             var ads = AppAdvertisement.GetInstance();
             if (ads != null)

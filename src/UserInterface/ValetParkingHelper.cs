@@ -122,11 +122,11 @@ namespace UserInterface
             while (true)
             {
                 var span = Managers.Profiles.Player.ValetParking.NextWork.Value - DateTime.Now;
-                // A negative remaining span means the job is now available; the loop ends and the
-                // panel is refreshed only if it is still open.
+                // A negative remaining span means the job is due; the loop ends and the panel is
+                // refreshed only if it is still open and the job available (else it would restart the timer).
                 if (span.TotalSeconds < 0)
                 {
-                    if (_panelVisible)
+                    if (_panelVisible && IsAvailable)
                     {
                         PanelShow(true);
                     }

@@ -26,8 +26,9 @@ public static class FB
 {
     public static bool LoginSucceeds = true, PublishGranted = true;
     public static string LocalUserId = "100000000000001", LocalUserName = "Local Player";
+    private static readonly string[] DefaultFriends = { "100000000000002", "100000000000003", "100000000000004" };
     /// <summary>The friends the user picks in the request dialog when none are named.</summary>
-    public static readonly List<string> Friends = new List<string> { "100000000000002", "100000000000003", "100000000000004" };
+    public static readonly List<string> Friends = new List<string>(DefaultFriends);
     /// <summary>The session's granted permissions.</summary>
     public static readonly List<string> Permissions = new List<string>();
     /// <summary>Graph POSTs made (query, form data), e.g. stories published to "/me/feed".</summary>
@@ -36,6 +37,19 @@ public static class FB
     public static readonly List<string[]> Requests = new List<string[]>();
 
     private static HideUnityDelegate _onHideUnity;
+
+    internal static void ResetState()
+    {
+        LoginSucceeds = PublishGranted = true;
+        Friends.Clear();
+        Friends.AddRange(DefaultFriends);
+        Permissions.Clear();
+        Posts.Clear();
+        Requests.Clear();
+        _onHideUnity = null;
+        IsInitialized = IsLoggedIn = false;
+        UserId = "";
+    }
 
     public static bool IsInitialized { get; private set; }
     public static bool IsLoggedIn { get; private set; }

@@ -20,6 +20,16 @@ namespace GooglePlayGames
 
         private bool _signedIn;
 
+        internal static void ResetState()
+        {
+            SignInSucceeds = true;
+            Instance._signedIn = false;
+            Instance.Achievements.Clear();
+            Instance.Scores.Clear();
+            Instance.AchievementsUIShown = 0;
+            Instance.LeaderboardUIShown.Clear();
+        }
+
         public bool IsAuthenticated() { return _signedIn; }
 
         public void Authenticate(Action<bool> callback)

@@ -12,6 +12,8 @@ namespace Plugins.Google.Analytics
         {
             Events.Add((category, action, label, value));
         }
+
+        internal static void ResetState() { Events.Clear(); }
     }
 }
 
@@ -23,5 +25,7 @@ namespace Plugins.Google.Android
         public static int RateCount;
 
         public static void Rate() { RateCount++; }
+
+        internal static void ResetState() { RateCount = 0; }
     }
 }

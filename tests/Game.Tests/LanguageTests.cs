@@ -1,0 +1,91 @@
+using System;
+using Base;
+using Cars;
+using Management;
+using UnityEngine;
+using UserInterface;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LanguageTests : GameTest
+    {
+        private static LocalizationAtlasHelper Atlases => (LocalizationAtlasHelper)UnityEngine.Object.FindObjectOfType(typeof(LocalizationAtlasHelper));
+
+        private static UIFont Font(string name) =>
+            Resources.Load<GameObject>("FontReferences").transform.FindChild(name).GetComponent<UIFont>().replacement;
+
+        [Fact]
+        public void PickedLanguageIsSavedSwitchedAndAppliedOnTheNextStart()
+        {
+            Start();
+            Do("tap MainMenu BottomButtonClick Settings");
+            Menu.Options.LanguageMenu.value = "Japanese";
+            Assert.Equal("Japanese", Localization.instance.currentLanguage);
+            Assert.StartsWith("GooglePlus_SignIn", Menu.Options.GoogleSignInLabel.text);
+            Assert.Same(Atlases.JapaneseAtlases.TextSmall, Font("Text_Small"));
+            Do("back");
+
+            Start();
+            Assert.Equal("Japanese", Localization.instance.currentLanguage);
+            Assert.Same(Atlases.JapaneseAtlases.HeadersLarge, Font("Headers_Large"));
+            Assert.Contains("Options: Settings_Title", Do("tap MainMenu BottomButtonClick Settings"));
+        }
+
+        [Fact]
+        public void DefaultLanguageIsEnglishAndFontsFollowTheLanguageName()
+        {
+            Start();
+            Assert.Equal("English", Localization.instance.currentLanguage);
+            Assert.Same(Atlases.DefaultAtlases.TextMedium, Font("Text_Medium"));
+            Do("tap MainMenu BottomButtonClick Settings");
+            Menu.Options.LanguageMenu.value = "Korean";
+            Assert.Same(Atlases.KoreanAtlases.TextMedium, Font("Text_Medium"));
+            Menu.Options.LanguageMenu.value = "English";
+            Assert.Same(Atlases.DefaultAtlases.HeadersSmall, Font("Headers_Small"));
+            Assert.Equal("Settings", GameLocalization.Settings.Title);
+        }
+
+        [Fact]
+        public void GarageShowsTheLoadingWindowWhileTheCarLoads()
+        {
+            Start();
+            var loading = Menu.LoadingWindow;
+            loading.Label.width = 200;
+            loading.Label.height = 30;
+            loading.Background.transform.localPosition = new Vector3(10, 20, 0);
+            Managers.Runner.Car = (byte)AppRunner.CarType.Listek;
+            Host.Program.Tap("MainMenu", "BottomButtonClick", "Garage");
+            for (var i = 0; i < 60 && !loading.Panel.activeSelf; i++)
+            {
+                Engine.Frame();
+            }
+
+            Assert.Equal("Loading car...", loading.Label.text);
+            Assert.Equal(new[] { 260, 70, 290, 100 }, new[] { loading.Background.width, loading.Background.height, loading.BackgroundGlow.width, loading.BackgroundGlow.height });
+            Assert.Equal(new Vector3(10, 16, 0), loading.BackgroundGlow.transform.localPosition);
+            Engine.Wait(1);
+            Assert.False(loading.Panel.activeSelf);
+            Assert.NotNull(AppRunner.CarInfo.Parts);
+        }
+
+        [Fact]
+        public void WheelSpinsByTheDistanceMovedAndSteersOnEachAxis()
+        {
+            foreach (Axis axis in Enum.GetValues(typeof(Axis)))
+            {
+                var wheel = new GameObject(axis.ToString()).AddComponent<CarWheel>();
+                wheel.InitializeWheel(axis, axis, 0.5f);
+                wheel.transform.position = new Vector3(0, 0, 0.0873f);
+                wheel.UpdateWheelRotation(1f);
+                wheel.UpdateWheelRotation(1f);
+                var inverted = axis >= Axis.inverted_x;
+                Assert.Equal(inverted ? 350f : 10f, Component(wheel.Rotation.eulerAngles, (int)axis % 3), 1);
+                wheel.UpdateWheelTurning(30f);
+                Assert.Equal(inverted ? 330f : 30f, Component(wheel.Rotation.eulerAngles, (int)axis % 3), 1);
+            }
+        }
+
+        private static float Component(Vector3 v, int index) => index == 0 ? v.x : index == 1 ? v.y : v.z;
+    }
+}

@@ -1,0 +1,173 @@
+using System.Collections.Generic;
+using System.Linq;
+using GooglePlayGames;
+using Management;
+using Plugins.Google.Android;
+using Profiles;
+using UnityEngine;
+using Utils;
+using Xunit;
+using SceneType = UserInterface.UserInterfaceHelper.SceneType;
+
+namespace Game.Tests
+{
+    public class MainMenuTests : GameTest
+    {
+        public MainMenuTests()
+        {
+            AppMenu.News = null;
+        }
+
+        /// <summary>Starts the program keeping what the test set on the stand-ins before.</summary>
+        protected static void StartAsIs()
+        {
+            Host.Scenes.Start();
+            Engine.Wait(1);
+        }
+
+        [Fact]
+        public void MainMenuOpensOnStartWithSignInButtonWhenSignInFails()
+        {
+            PlayGamesPlatform.SignInSucceeds = false;
+            StartAsIs();
+            var main = Menu.MainMenu;
+            Assert.Equal(SceneType.Quest, Menu.ActiveScene);
+            Assert.False(main.AchiNew.gameObject.activeSelf);
+            Assert.False(main.NewsHolder.activeSelf);
+            Assert.False(main.SmasherAdHolder.activeSelf);
+            Assert.Equal(new Vector3(300, -180, 0), main.SmasherAd.transform.localPosition);
+            Assert.False(main.Rate.activeSelf);
+            Assert.True(main.PlusOne.activeSelf);
+            Assert.Equal("100", main.PlusOneReward.text);
+            Assert.True(main.GoogleSignIn.activeSelf);
+            Assert.Equal("Sign in\nSign in and get 100 coins", main.GoogleSignInLabel.text);
+            Assert.False(Managers.Profiles.Player.GooglePlusAutoSignIn);
+        }
+
+        [Fact]
+        public void MainMenuShowsNewsRateAdAndNewAchievementsWhenDue()
+        {
+            Start();
+            Managers.Profiles.Player.RatingAttempts = 3;
+            Managers.Profiles.Player.Achievements.Add(new ProfilePlayerAchievement());
+            Managers.Runner.Config.Settings.SmasherAd.ShowAd = true;
+            AppMenu.News = "Big update";
+            Do("tap MainMenu BottomButtonClick Profile");
+            var screen = Do("back");
+            Assert.Contains("New! | Rate | 100 | Big update", screen);
+            Assert.True(Menu.MainMenu.SmasherAdHolder.activeSelf);
+
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Do("tap MainMenu BottomButtonClick Profile");
+            Do("back");
+            Assert.False(Menu.MainMenu.Rate.activeSelf);
+            Assert.False(Menu.MainMenu.PlusOne.activeSelf);
+        }
+
+        [Fact]
+        public void GoogleSignInPaysOnceMergesAchievementsAndPostsTheScore()
+        {
+            PlayGamesPlatform.SignInSucceeds = false;
+            StartAsIs();
+            var games = PlayGamesPlatform.Instance;
+            var player = Managers.Profiles.Player;
+            games.Achievements["ach_carunlocks_1"] = 100;
+            player.Achievements.Add(new ProfilePlayerAchievement { Id = 0 });
+            player.Levels.Add(new ProfilePlayerLevel { LeaderboardsScore = 1234 });
+            PlayGamesPlatform.SignInSucceeds = true;
+            var coins = player.OwnedCoins;
+
+            Do("tap MainMenu BtnGoogleSignIn");
+            Assert.Equal(coins + 100, player.OwnedCoins);
+            Assert.False(Menu.MainMenu.GoogleSignIn.activeSelf);
+            Assert.Contains(player.Achievements, a => a.Id == 2 && a.Progress == 0 && a.Send2Google);
+            Assert.Equal(100, games.Achievements["ach_achievementstagesimpleparking_1"]);
+            Assert.Contains(new KeyValuePair<string, long>(AppGooglePlus.LeaderTimeAttack, 1234), games.Scores);
+            var saved = Serializer.Load<ProfilePlayer>(Folder + "player.pref", Serializer.EncryptionType.Byte);
+            Assert.True(saved.GooglePlusAutoSignIn && saved.Achievements.Single(a => a.Id == 0).Send2Google);
+
+            Do("tap MainMenu BottomButtonClick Settings");
+            Do("tap Options BtnGoogleSignOut");
+            Assert.False(AppGooglePlus.IsAuthenticated || player.GooglePlusAutoSignIn);
+            Do("tap Options BtnGoogleSignIn");
+            Assert.True(AppGooglePlus.IsAuthenticated);
+            Assert.Equal(coins + 100, player.OwnedCoins);
+            Do("tap MainMenu BottomButtonClick Profile");
+            Do("tap Profile BtnGoogleLeaderboards");
+            Assert.Equal(new[] { AppGooglePlus.LeaderTimeAttack }, games.LeaderboardUIShown);
+        }
+
+        [Fact]
+        public void FailedSignInOfflineKeepsAutoSignIn()
+        {
+            PlayGamesPlatform.SignInSucceeds = false;
+            Application.internetReachability = NetworkReachability.NotReachable;
+            StartAsIs();
+            Do("tap MainMenu BtnGoogleSignIn");
+            Assert.True(Managers.Profiles.Player.GooglePlusAutoSignIn);
+            Assert.True(Menu.MainMenu.GoogleSignIn.activeSelf);
+        }
+
+        [Fact]
+        public void PlusOneRateAndSmasherAdButtons()
+        {
+            Start();
+            var player = Managers.Profiles.Player;
+            var coins = player.OwnedCoins;
+            Do("tap MainMenu BtnPlusOne");
+            Assert.False(Menu.MainMenu.PlusOne.activeSelf);
+            Do("pause");
+            Do("resume");
+            Do("pause");
+            Do("resume");
+            Assert.Equal(coins + 100, player.OwnedCoins);
+            Assert.True(player.GooglePlusOneDone);
+
+            Do("tap MainMenu BtnRate");
+            Assert.Equal(2, GoogleAndroid.RateCount);
+            Assert.True(player.RatingCompleted);
+            Do("tap MainMenu BtnSmasherAd");
+            Assert.Contains("OpenURL " + Managers.Runner.Config.Settings.SmasherAd.ClickUrl, Engine.Log);
+        }
+
+        [Fact]
+        public void PlusOneCheckSavedBeforeARestartPaysNothing()
+        {
+            Start();
+            Do("tap MainMenu BtnPlusOne");
+            Start();
+            var coins = Managers.Profiles.Player.OwnedCoins;
+            Do("pause");
+            Do("resume");
+            Assert.Equal(coins, Managers.Profiles.Player.OwnedCoins);
+        }
+
+        [Fact]
+        public void BottomButtonsSwitchAndBackOpensTheQuitDialog()
+        {
+            Start();
+            Menu.MainMenu.SendMessage("BottomButtonClick", SceneType.Garage);
+            Menu.MainMenu.SendMessage("BottomButtonClick", SceneType.Settings);
+            Engine.Wait(1.5f);
+            Assert.Equal(SceneType.Garage, Menu.ActiveScene);
+            Do("back");
+            Assert.Contains("Quit: 5", Do("back"));
+            Do("tap Quit BtnQuitNo");
+            Assert.Equal(SceneType.Quest, Menu.ActiveScene);
+            Do("back");
+            Do("tap Quit BtnQuitYes");
+            Assert.Equal(SceneType.None, Menu.ActiveScene);
+            Assert.Contains("Quit", Engine.Log);
+        }
+
+        [Fact]
+        public void QuitNoReturnsToEventsAfterTheTutorial()
+        {
+            Start();
+            Managers.Profiles.Player.TutorialDone = true;
+            Do("back");
+            Do("tap Quit BtnQuitNo");
+            Assert.Equal(SceneType.Events, Menu.ActiveScene);
+        }
+    }
+}
