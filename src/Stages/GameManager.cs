@@ -140,10 +140,10 @@ namespace Stages
 
             var toolbar = _gui.Toolbar;
             toolbar.ShowBackButton(false);
-            toolbar.Common.Refresh(runner.Level, _levels);
             switch (runner.GameMode)
             {
                 case AppRunner.GameModeType.TimeAttack:
+                    toolbar.Common.Refresh(runner.Level, _levels);
                     toolbar.TimeAttack.Reset(_times, FormatTime(WorldRecord()));
                     break;
                 case AppRunner.GameModeType.FreeRide:
@@ -152,6 +152,7 @@ namespace Stages
                     toolbar.FreeRide.Refresh(record == null ? 0 : record.ProgressPoints);
                     break;
                 case AppRunner.GameModeType.LostInAction:
+                    toolbar.Common.Refresh(runner.Level, _levels);
                     toolbar.LostInAction.Reset(1, 0, 1);
                     break;
             }
@@ -205,13 +206,8 @@ namespace Stages
         /// </summary>
         private void WinStart_BtnStart()
         {
-            if (Parked || Crashed || TooSlow)
-            {
-                return;
-            }
-
-            // A run left through the pause menu starts over.
-            if (_running)
+            // A run left through the pause menu starts over, also one that ended while paused.
+            if (_running || Parked || Crashed || TooSlow)
             {
                 PrepareLevel();
             }
@@ -376,6 +372,9 @@ namespace Stages
                 _gui.Toolbar.TimeAttack.RefreshFlashback(_time);
             }
 
+            // A run that crashed while paused comes here from the finish window shown on resuming.
+            PauseGame(false);
+            _gui.Toolbar.ShowBackButton(false);
             _running = true;
             StartCoroutine(_gui.SwitchScenes(SceneType.GameControls));
         }
@@ -478,7 +477,11 @@ namespace Stages
 
             Managers.Profiles.Save(true, false);
             _gui.GameGui.WindowFinish.RunInfo = info;
-            StartCoroutine(_gui.SwitchScenes(SceneType.GameWindowFinish));
+            // A run that ends while paused shows its finish window on resuming (AppGameGui.SwitchScenes).
+            if (!_paused)
+            {
+                StartCoroutine(_gui.SwitchScenes(SceneType.GameWindowFinish));
+            }
         }
     }
 }

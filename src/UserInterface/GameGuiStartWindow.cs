@@ -48,6 +48,8 @@ namespace UserInterface
                                  ? string.Format("{0}{1}{2} {3}", stage, Environment.NewLine, GameLocalization.Game.Labels.GameLevel, runner.Level)
                                  : stage;
                 RefreshStartButton();
+                // Back from the mechanic or the level list (entered from the pause) the toolbar shows the run again.
+                Managers.AppGameGui.Toolbar.ShowBackButton(false);
             }
 
             yield return StartCoroutine(base.Show(visible));

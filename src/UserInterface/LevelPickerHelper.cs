@@ -116,9 +116,8 @@ namespace UserInterface
                     lockCounter--;
                 }
 
-                // Only TimeAttack and LostInAction tiles are filled in; in other modes the tiles
-                // keep the prefab state.
-                if (Managers.Runner.GameMode == AppRunner.GameModeType.TimeAttack)
+                // Every tile gets its level and lock; LostInAction tiles also get the maze size.
+                if (Managers.Runner.GameMode != AppRunner.GameModeType.LostInAction)
                 {
                     levelTile.UpdateTile(Managers.Runner.GameMode, i, levelProf, string.Empty);
                 }

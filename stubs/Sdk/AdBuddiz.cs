@@ -9,5 +9,14 @@ public static class AdBuddizBinding
 
     public static bool isReadyToShowAd() { return _initialized; }
 
-    public static void showAd() { if (_initialized) AdsShown++; }
+    internal static void ResetState() { AdsShown = 0; _initialized = false; }
+
+    /// <summary>The ad's activity covers the game, so the application is paused until it closes.</summary>
+    public static void showAd()
+    {
+        if (!_initialized) return;
+        AdsShown++;
+        UnityEngine.Engine.ApplicationPause(true);
+        UnityEngine.Engine.ApplicationPause(false);
+    }
 }

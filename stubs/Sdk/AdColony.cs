@@ -14,6 +14,14 @@ public class AdColony
 
     private static readonly HashSet<string> Zones = new HashSet<string>();
 
+    internal static void ResetState()
+    {
+        OnV4VCResult = null;
+        ZoneCurrencies.Clear();
+        V4VCAmount = 1;
+        Zones.Clear();
+    }
+
     public static void Configure(string appVersion, string appId, params string[] zoneIds)
     {
         foreach (var zone in zoneIds)

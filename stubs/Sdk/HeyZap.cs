@@ -7,6 +7,8 @@ public class HeyzapAds
     internal static bool Started;
 
     public static void start(string publisherId, int options) { Started = true; }
+
+    internal static void ResetState() { Started = false; }
 }
 
 /// <summary>Interstitials are fetched by the SDK itself once started; show reports "show" then "hide".</summary>
@@ -17,11 +19,14 @@ public class HZInterstitialAd
 
     public static void setDisplayListener(AdDisplayListener listener) { _listener = listener; }
 
+    internal static void ResetState() { _listener = null; }
+
     public static bool isAvailable(string tag) { return HeyzapAds.Started; }
 
     public static void show(string tag)
     {
         if (!isAvailable(tag)) { _listener?.Invoke("failed", tag); return; }
+        UnityEngine.Engine.Log.Add("HeyZap interstitial");
         _listener?.Invoke("show", tag);
         _listener?.Invoke("hide", tag);
     }
@@ -35,6 +40,8 @@ public class HZIncentivizedAd
     private static readonly HashSet<string> Fetched = new HashSet<string>();
 
     public static void setDisplayListener(AdDisplayListener listener) { _listener = listener; }
+
+    internal static void ResetState() { _listener = null; Fetched.Clear(); }
 
     public static void fetch(string tag)
     {

@@ -30,7 +30,25 @@ namespace SponsorPay
         public event NativeExceptionHandler OnNativeExceptionReceived;
         public event OfferWallResultHandler OnOfferWallResultReceived;
 
-        public SponsorPayPlugin(string gameObjectName) { }
+        /// <summary>Plugins outlive the scene (the game keeps one in a static field).</summary>
+        private static readonly System.Collections.Generic.List<SponsorPayPlugin> Live = new System.Collections.Generic.List<SponsorPayPlugin>();
+
+        public SponsorPayPlugin(string gameObjectName) { Live.Add(this); }
+
+        /// <summary>A new run: every plugin forgets its session, its earnings and its listeners.</summary>
+        internal static void ResetState()
+        {
+            OfferWallEarnings = 10;
+            foreach (var plugin in Live)
+            {
+                plugin._unpaid = 0;
+                plugin._started = false;
+                plugin.OnDeltaOfCoinsReceived = null;
+                plugin.OnDeltaOfCoinsRequestFailed = null;
+                plugin.OnNativeExceptionReceived = null;
+                plugin.OnOfferWallResultReceived = null;
+            }
+        }
 
         /// <summary>Starts a session and returns its credentials token.</summary>
         public string Start(string appId, string userId, string securityToken)

@@ -11,6 +11,14 @@ public static class Vungle
     /// <summary>(time watched, total duration) once a video ends.</summary>
     public static event Action<double, double> onAdViewedEvent;
 
+    internal static void ResetState()
+    {
+        VideoLength = 15;
+        SoundEnabled = true;
+        _initialized = false;
+        onAdViewedEvent = null;
+    }
+
     public static void init(string androidAppId, string iosAppId) { _initialized = true; }
 
     public static bool isAdvertAvailable() { return _initialized; }

@@ -20,6 +20,8 @@ namespace UnityEngine.Advertisements
         public static DebugLevel debugLevel { get; set; }
         public static bool allowPrecache { get; set; }
 
+        internal static void ResetState() => _initialized = false;
+
         public static void Initialize(string appId, bool testMode = false) => _initialized = true;
 
         public static bool isReady(string zoneId = null) => _initialized;

@@ -1,58 +1,175 @@
 using System.Linq;
+using System.Reflection;
 using Management;
+using Management.Advertisement;
 using Profiles;
 using UnityEngine;
 using UserInterface;
+using Utils;
 using Xunit;
-using Xunit.Abstractions;
+using static GameLocalization.Game.Tutorial;
+using static Management.AppRunner;
+using SceneType = UserInterface.UserInterfaceHelper.SceneType;
 
 namespace Game.Tests
 {
     public class FinishTests : GameTest
     {
-        private readonly ITestOutputHelper _out;
-        public FinishTests(ITestOutputHelper o) { _out = o; }
+        internal static GameGuiFinishHelper Finish => Gui.GameGui.WindowFinish;
 
-        /// <summary>Starts the program and enters a run as the windows do, in an owned car with fuel.</summary>
-        internal static void EnterGame(AppRunner.GameModeType mode, AppRunner.StageType stage, int level, bool online = true)
+        internal static ProfilePlayer Player => Managers.Profiles.Player;
+
+        /// <summary>Enters a run as the windows do, in an owned car with fuel.</summary>
+        internal static void EnterGame(GameModeType mode, StageType stage, int level = 1, byte car = 0, bool online = true)
         {
             Engine.Reset();
+            // Reset forgets earlier runs' finish windows without OnDisable, so they would still listen to the video events.
+            foreach (var e in typeof(AdvertisementWrapper).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) e.SetValue(null, null);
             if (!online) Application.internetReachability = NetworkReachability.NotReachable;
             Host.Scenes.Start();
-            var player = Managers.Profiles.Player;
-            player.TutorialDone = true;
-            player.UnlockedCars.Add(new ProfilePlayerCar(0) { CurrentFuel = 10, MaxFuel = 10, MaxDamage = 10 });
+            Player.TutorialDone = true;
+            Player.UnlockedCars.Add(new ProfilePlayerCar(car) { CurrentFuel = 10, MaxFuel = 10, MaxDamage = 10 });
             var runner = Managers.Runner;
-            runner.Car = 0;
-            runner.GameMode = mode;
-            runner.Stage = stage;
-            runner.Level = level;
-            Application.LoadLevel(AppRunner.GameSceneName);
+            (runner.Car, runner.GameMode, runner.Stage, runner.Level) = (car, mode, stage, level);
+            Application.LoadLevel(GameSceneName);
             Engine.Wait(2);
         }
 
-        private void P(string line) { _out.WriteLine("> " + line); _out.WriteLine(Do(line)); }
+        internal static void Drive(string end, string window = "WindowStartTa")
+        {
+            Do("tap " + window + " BtnStart");
+            Do(end);
+            Do("wait 8");
+        }
 
         [Fact]
-        public void Scratch()
+        public void ParkedRunShowsTheRecordPaysOnceAndGoesNext()
         {
-            foreach (var online in new[] { true, false })
-            {
-            _out.WriteLine("=== online " + online);
-            Start(); Managers.Profiles.Save(true, true); Start(); Managers.Profiles.Save(true, true);
-            EnterGame(AppRunner.GameModeType.TimeAttack, AppRunner.StageType.SimpleParking, 1, online);
-            var p = Managers.Profiles.Player;
-            _out.WriteLine("session " + p.SessionNr);
-            for (int i = 0; i < 4; i++)
-            {
-                P("tap WindowStartTa BtnStart");
-                P("park");
-                P("tap WindowFinish BtnWorldRecordOk");
-                P("wait 8");
-                P("tap WindowFinish BtnNext b");
-            }
-            foreach (var x in Engine.Log) _out.WriteLine(x);
-            }
+            EnterGame(GameModeType.TimeAttack, StageType.SimpleParking, car: 8);
+            Player.TotalStars = 49;
+            var coins = Player.OwnedCoins;
+            Do("tap WindowStartTa BtnStart");
+            Do("park");
+            Assert.True(Finish.WorldRecord.activeSelf);
+            Do("tap WindowFinish BtnWorldRecordOk");
+            Do("wait 8");
+            Assert.Equal(Finish.Times.WorldRecord.text, Finish.WorldRecordLabel.text);
+            Assert.Equal("x1.6", Finish.CarBonus.text);
+            Assert.Equal("5", Finish.SuccessPanels.RewardTotal.Amount.text);
+            Assert.All(Finish.LevelProgressTa.Stars, s => Assert.Equal("star_on", s.spriteName));
+            Assert.Equal((5, coins + 100, 90), (Player.OwnedStars, Player.OwnedCoins, Player.Experience));
+            var level = Serializer.Load<ProfilePlayer>(Folder + "player.pref", Serializer.EncryptionType.Byte).Levels.Single();
+            Assert.True(level.ProgressPoints == 3 && level.BestTime > 0 && level.LeaderboardsScore > 0);
+            Assert.Contains(Player.Achievements, a => a.Id == (int)AchievementsTypes.TotalStars);
+            Assert.Equal(1, Player.RatingAttempts);
+
+            Do("tap WindowFinish BtnWorldRecordOk");
+            Assert.Equal(5, Player.OwnedStars);
+            Do("tap WindowFinish BtnNext b");
+            Assert.Equal((2, SceneType.GameWindowStartTimeAttack), (Managers.Runner.Level, Gui.ActiveScene));
+        }
+
+        [Fact]
+        public void FailedRunOffersFlashbackAndSkipForCoins()
+        {
+            EnterGame(GameModeType.TimeAttack, StageType.SimpleParking, online: false);
+            Managers.Profiles.ActionEarn(0, 100, 0);
+            var totals = Player.Statistics.Totals;
+            Drive("crash");
+            Assert.Equal("[@] 25", Finish.FailureFlashback.Price.text);
+            Do("tap WindowFinish BtnFlashback b");
+            Assert.Equal(SceneType.GameControls, Gui.ActiveScene);
+            Assert.Equal((75, 1, 0), (Player.OwnedCoins, totals.Flashbacks, totals.GamesTimeAttack.Crashed));
+
+            Do("slow");
+            Assert.Equal(1, totals.GamesTimeAttack.TooSlow);
+            Assert.False(Finish.FailureFlashback.Button.isEnabled);
+            Do("tap WindowFinish BtnSkipLevel b");
+            Assert.Equal((25, 1, 2), (Player.OwnedCoins, totals.LevelsSkipped, Managers.Runner.Level));
+        }
+
+        [Fact]
+        public void FlashbackAndSkipAfterAVideoCostNothing()
+        {
+            EnterGame(GameModeType.TimeAttack, StageType.SimpleParking);
+            var coins = Player.OwnedCoins;
+            Drive("crash");
+            Assert.True(Finish.FailureFlashback.VideoIcon.activeSelf);
+            Do("tap WindowFinish BtnFlashback b");
+            Assert.Equal(SceneType.GameControls, Gui.ActiveScene);
+            Do("crash");
+            Do("tap WindowFinish BtnSkipLevel b");
+            Assert.Equal((2, coins), (Managers.Runner.Level, Player.OwnedCoins));
+        }
+
+        [Fact]
+        public void FreeFlashbackUsesACredit()
+        {
+            EnterGame(GameModeType.TimeAttack, StageType.SimpleParking, online: false);
+            Player.UnlockedFeatures.FreeFlashbacks = 1;
+            Drive("crash");
+            Assert.Equal("x1", Finish.FailureFlashback.Price.text);
+            Do("tap WindowFinish BtnFlashback b");
+            Assert.Equal((0, 0, SceneType.GameControls), (Player.UnlockedFeatures.FreeFlashbacks, Player.OwnedCoins, Gui.ActiveScene));
+        }
+
+        [Fact]
+        public void ShortOfCoinsTheStoreOpensAndTheFlashbackTimerRunsOut()
+        {
+            EnterGame(GameModeType.TimeAttack, StageType.SimpleParking, online: false);
+            Drive("crash");
+            Assert.True(Finish.FlashbackTimeLeftSprite.fillAmount is > 0 and < 1);
+            Do("tap WindowFinish BtnSkipLevel b");
+            Assert.True(Finish.NoMoneyWindow.IsVisible);
+            Do("tap NoMoneyWindow BtnWindowCancel");
+            Do("wait 13");
+            Assert.True(Finish.InterfaceObject.activeSelf && Finish.FlashbackTimeLeftSprite.fillAmount == 0);
+            Assert.False(Finish.FailureFlashback.Button.isEnabled);
+            Do("tap WindowFinish BtnSkipLevel b");
+            Do("tap NoMoneyWindow BtnWindowStore");
+            Assert.Equal(SceneType.StoreCoins, Gui.ActiveScene);
+        }
+
+        [Fact]
+        public void RetryStartAgainAndLeavingForTheGarageOrUpgrades()
+        {
+            EnterGame(GameModeType.TimeAttack, StageType.SimpleParking, 2);
+            Drive("crash");
+            Do("tap WindowFinish BtnRetry b");
+            Drive("crash");
+            Do("tap WindowFinish BtnFinish b");
+            Assert.Equal((SceneType.Garage, 1), (Menu.ActiveScene, Player.LastGame.Level));
+
+            EnterGame(GameModeType.FreeRide, StageType.SimpleParking, 2);
+            Drive("crash", "WindowStartFr");
+            Do("tap WindowFinish BtnStartAgain b");
+            Assert.Equal((1, SceneType.GameWindowStartFreeRide), (Managers.Runner.Level, Gui.ActiveScene));
+            Drive("crash", "WindowStartFr");
+            Do("tap WindowFinish BtnCarUpgrade b");
+            Assert.Equal(SceneType.CarUpgrades, Menu.ActiveScene);
+        }
+
+        [Fact]
+        public void TutorialFinishTexts()
+        {
+            Start();
+            Do("tap MainMenu BottomButtonClick GameTutorial");
+            Drive("crash", "Tutorial");
+            Assert.Equal(Fail, Finish.TutorialLabel.text);
+            Do("tap WindowFinish BtnRetry b");
+            Drive("park", "Tutorial");
+            var texts = new[] { Success1, Success2, Success3, Success4, Success5 };
+            Assert.Contains(Finish.TutorialLabel.text, texts);
+
+            Random.seed = 1;
+            var shown = Enumerable.Range(0, 40).Select(_ => Finish.Show(true).MoveNext() ? Finish.TutorialLabel.text : "");
+            Assert.True(shown.ToHashSet().SetEquals(texts));
+            Engine.Wait(2);
+            Do("tap WindowFinish BtnNext b");
+            Drive("park", "Tutorial");
+            Do("tap WindowFinish BtnNext b");
+            Drive("park", "Tutorial");
+            Assert.Equal(GameLocalization.Game.Tutorial.Finish, Finish.TutorialLabel.text);
         }
     }
 }

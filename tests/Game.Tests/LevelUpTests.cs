@@ -1,41 +1,82 @@
+using System.Collections.Generic;
+using System.Linq;
 using Management;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
+using Scene = UserInterface.UserInterfaceHelper.SceneType;
 
 namespace Game.Tests
 {
     public class LevelUpTests : GameTest
     {
-        private readonly ITestOutputHelper _out;
-
-        public LevelUpTests(ITestOutputHelper output)
+        [Fact]
+        public void LevelUpShowsUnlocksPaysTheRewardAndGiftsThenReturns()
         {
-            _out = output;
+            Start();
+            Do("tap MainMenu BottomButtonClick Garage");
+            Managers.Profiles.ActionEarn(0, 0, 300);
+            Engine.Wait(1);
+            var levelUp = Menu.LevelUp;
+            Assert.Equal(Scene.LevelUp, Menu.ActiveScene);
+            Assert.Equal("Level 3!", levelUp.Title.text);
+            Assert.Equal("Your reward: 5 coins", levelUp.Message.text);
+            Assert.Contains("Game mode: Free Ride", levelUp.Features.text);
+            Assert.Contains("4 new upgrades", levelUp.Features.text);
+
+            Do("tap LevelUp BtnGetRewardClick Button");
+            Assert.Equal(105, Managers.Profiles.Player.OwnedCoins);
+            Assert.Equal("Gifts left: 2", levelUp.GiftsRemained.text);
+            Do("tap LevelUp BtnGift1");
+            Do("wait 1");
+            Do("tap LevelUp BtnGift3");
+            GameSceneTests.See("wait 1", Scene.Garage);
+            Assert.True(Menu.Rating.IsVisible);
         }
 
         [Fact]
-        public void Explore()
+        public void LevelUpDuringTheGameReturnsToTheStartWindow()
+        {
+            GameSceneTests.EnterGame(AppRunner.GameModeType.TimeAttack);
+            Managers.Profiles.ActionEarn(0, 0, 100);
+            GameSceneTests.See("wait 1", Scene.LevelUp);
+            Do("tap LevelUp BtnGetRewardClick Button");
+            Do("tap LevelUp BtnGift2");
+            GameSceneTests.See("wait 1", Scene.GameWindowStartTimeAttack);
+        }
+
+        [Fact]
+        public void EveryGiftRollGrantsSomething()
         {
             Start();
-            _out.WriteLine(Do("tap MainMenu BottomButtonClick Garage"));
-            Managers.Profiles.ActionEarn(0, 0, 300);
-            Engine.Wait(2);
-            _out.WriteLine(Host.Program.Screen());
-            foreach (var line in new[] { "back", "tap LevelUp BtnGetRewardClick Btn", "tap LevelUp BtnGift1", "wait 1", "tap LevelUp BtnGift2", "wait 2" })
+            Managers.Profiles.ActionEarn(0, 0, 50 * 150 * 151);
+            Engine.Wait(1);
+            Do("tap LevelUp BtnGetRewardClick Button");
+            var player = Managers.Profiles.Player;
+            var f = player.UnlockedFeatures;
+            var rolls = new HashSet<int>();
+            while (rolls.Count < 100)
             {
-                _out.WriteLine("> " + line);
-                _out.WriteLine(Do(line));
+                // The roll the gift draws in this second.
+                Random.seed = (int)Time.time;
+                var roll = Random.Range(0, 100);
+                if (!rolls.Add(roll))
+                {
+                    Engine.Wait(1);
+                    continue;
+                }
+
+                var before = new[] { player.OwnedStars, player.OwnedCoins, f.FreeFlashbacks, f.FreeRefuels, f.FreeRepairs, f.FreeSkipLevel };
+                Host.Program.Tap("LevelUp", "BtnGift1", null);
+                var after = new[] { player.OwnedStars, player.OwnedCoins, f.FreeFlashbacks, f.FreeRefuels, f.FreeRepairs, f.FreeSkipLevel };
+                Assert.True(after.Zip(before, (a, b) => a - b).Count(d => d > 0) == 1, "roll " + roll);
+                if (roll == 5)
+                {
+                    // 150 gifts at level 151: the k-th gift is scaled by k.
+                    Assert.Equal(7 * rolls.Count, after[0] - before[0]);
+                }
+
+                Engine.Wait(2.1f);
             }
-            var p = Managers.Profiles.Player;
-            _out.WriteLine($"stars {p.OwnedStars} coins {p.OwnedCoins} fb {p.UnlockedFeatures.FreeFlashbacks} level {p.PlayerLevel}");
-            foreach (var l in Engine.Log) _out.WriteLine("LOG " + l);
-            var seen = new System.Collections.Generic.HashSet<int>(); int sd = 0; int first5=-1, first50=-1;
-            for (sd = 0; seen.Count < 100; sd++) { Random.seed = sd; var r = Random.Range(0, 100); seen.Add(r); if (r==5&&first5<0) first5=sd; if (r>=50&&r<60&&first50<0) first50=sd; }
-            _out.WriteLine($"all at {sd} r5 at {first5} r50 at {first50}");
-            var sw = System.Diagnostics.Stopwatch.StartNew();
-            Engine.Wait(600);
-            _out.WriteLine("600s took " + sw.ElapsedMilliseconds);
         }
     }
 }

@@ -30,17 +30,8 @@ namespace Game.Tests
         {
             PlayGamesPlatform.SignInSucceeds = false;
             StartAsIs();
-            var main = Menu.MainMenu;
-            Assert.Equal(SceneType.Quest, Menu.ActiveScene);
-            Assert.False(main.AchiNew.gameObject.activeSelf);
-            Assert.False(main.NewsHolder.activeSelf);
-            Assert.False(main.SmasherAdHolder.activeSelf);
-            Assert.Equal(new Vector3(300, -180, 0), main.SmasherAd.transform.localPosition);
-            Assert.False(main.Rate.activeSelf);
-            Assert.True(main.PlusOne.activeSelf);
-            Assert.Equal("100", main.PlusOneReward.text);
-            Assert.True(main.GoogleSignIn.activeSelf);
-            Assert.Equal("Sign in\nSign in and get 100 coins", main.GoogleSignInLabel.text);
+            Assert.Matches(@"\[Menu\] Quest\n.*\n  MainMenu: 100 \| Sign in\nSign in and get 100 coins \| \d\d:\d\d:\d\d$", Host.Program.Screen());
+            Assert.False(Menu.MainMenu.SmasherAdHolder.activeSelf);
             Assert.False(Managers.Profiles.Player.GooglePlusAutoSignIn);
         }
 
@@ -54,7 +45,7 @@ namespace Game.Tests
             AppMenu.News = "Big update";
             Do("tap MainMenu BottomButtonClick Profile");
             var screen = Do("back");
-            Assert.Contains("New! | Rate | 100 | Big update", screen);
+            Assert.Contains("MainMenu: Rate | 100 | Big update | New!", screen);
             Assert.True(Menu.MainMenu.SmasherAdHolder.activeSelf);
 
             Application.internetReachability = NetworkReachability.NotReachable;
@@ -154,20 +145,14 @@ namespace Game.Tests
             Assert.Contains("Quit: 5", Do("back"));
             Do("tap Quit BtnQuitNo");
             Assert.Equal(SceneType.Quest, Menu.ActiveScene);
-            Do("back");
-            Do("tap Quit BtnQuitYes");
-            Assert.Equal(SceneType.None, Menu.ActiveScene);
-            Assert.Contains("Quit", Engine.Log);
-        }
-
-        [Fact]
-        public void QuitNoReturnsToEventsAfterTheTutorial()
-        {
-            Start();
             Managers.Profiles.Player.TutorialDone = true;
             Do("back");
             Do("tap Quit BtnQuitNo");
             Assert.Equal(SceneType.Events, Menu.ActiveScene);
+            Do("back");
+            Do("tap Quit BtnQuitYes");
+            Assert.Equal(SceneType.None, Menu.ActiveScene);
+            Assert.Contains("Quit", Engine.Log);
         }
     }
 }

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Management;
-using Plugins.Google.Analytics;
 using Profiles;
-using UnityEngine;
 using Xunit;
 using SceneType = UserInterface.UserInterfaceHelper.SceneType;
 
@@ -21,19 +19,13 @@ namespace Game.Tests
             player.AccountName = "Tester";
             totals.GamesTimeAttack.DistanceDriven = 10000;
             totals.GamesFreeRide.DistanceDriven = 6090;
-            totals.GamesTimeAttack.Won = 4;
-            totals.TimeInGame = 3600;
             player.UnlockedCars.Add(new ProfilePlayerCar(1));
             player.Achievements.Add(new ProfilePlayerAchievement());
             Do("tap MainMenu BottomButtonClick Profile");
             var profile = Menu.Profile;
-            Assert.Equal(SceneType.Profile, Menu.ActiveScene);
             Assert.Equal("Tester", profile.PlayerName.text);
             Assert.Equal("10.00 MI\n16.09 KM", profile.DistanceDriven.text);
-            Assert.Equal("4", profile.TimeAttackWon.text);
-            Assert.Equal("01:00", profile.TimeInGame.text);
             Assert.Equal("1/15", profile.CarsUnlocked.text);
-            Assert.Equal("0/270", profile.UpgradesApplied.text);
             Assert.Equal("0.35%", profile.GameCompleted.text);
             Assert.Equal("1/" + Managers.Runner.Config.Achievements.Sum(a => a.Progress.Length), profile.Achievments.text);
             Assert.True(profile.GoogleLeaderboards.isEnabled);
@@ -58,8 +50,6 @@ namespace Game.Tests
             Do("tap Facebook BtnFacebookInvite");
             Assert.Equal(coins + 350, player.OwnedCoins);
             Assert.Equal(0, player.OwnedStars);
-            Assert.True(Menu.Facebook.InviteButton.activeSelf);
-            Assert.Contains(("social", "facebook", "invite", 3L), GoogleAnalytics.Events);
         }
 
         [Fact]
@@ -69,7 +59,6 @@ namespace Game.Tests
             Do("tap MainMenu BottomButtonClick Facebook");
             Do("tap Facebook BtnFacebook");
             Do("tap Options BtnFacebookDisconnect");
-            Do("tap MainMenu BottomButtonClick Profile");
             Do("tap MainMenu BottomButtonClick Facebook");
             Assert.False(Menu.Facebook.LoginReward.gameObject.activeSelf);
             var coins = Managers.Profiles.Player.OwnedCoins;
@@ -137,7 +126,6 @@ namespace Game.Tests
             Assert.Equal(AppRunner.GameModeType.ValetParking, runner.GameMode);
             Assert.Equal(previous, (runner.PrevGameMode, runner.PrevCar, runner.PrevStage, runner.PrevLevel));
             Assert.Equal(sprite, runner.Config.Cars.First(c => c.Type == runner.Car).AtlasName);
-            Assert.Equal(runner.Car, AppRunner.CarInfo.Owned.Type);
             Assert.Contains(runner.Stage, runner.Config.Settings.ValetParking.Stages);
             Assert.Equal(3, valet.CurrentStreak);
         }

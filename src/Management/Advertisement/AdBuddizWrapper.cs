@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Management.Advertisement
 {
-    public class AdBuddizWrapper :AdvertisementWrapper
+    public class AdBuddizWrapper :FullscreenAdWrapper
     {
 
         public AdBuddizWrapper() : base()
@@ -23,6 +23,7 @@ namespace Management.Advertisement
 
         public override void ShowFullscreen(UserInterface.UserInterfaceHelper.SceneType? sceneAfter)
         {
+            _sceneAfter = sceneAfter;
             // Readiness is checked again here, so calling this with no ad loaded does nothing
             // rather than reaching showAd.
             if(AdBuddizBinding.isReadyToShowAd())
