@@ -115,7 +115,7 @@ namespace Host
             target.SendMessage(handler, value);
         }
 
-        /// <summary>The object of that name, the active ones first.</summary>
+        /// <summary>The object of that name: windows first, then the active ones.</summary>
         public static GameObject Find(string name)
         {
             return Engine.Objects.Where(g => g.name == name).OrderBy(g => g.GetComponent<UserInterfaceHelper>() != null ? 0 : 1).ThenBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();

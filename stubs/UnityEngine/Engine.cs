@@ -29,6 +29,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // Live objects are destroyed as quitting does (OnDisable, OnDestroy), then everything is forgotten.
+            building = inFrame = 0;
+            foreach (var go in objects.Where(g => !g.asset && !g.destroyed && g.transform._parent == null).ToList()) DestroyNow(go);
             foreach (var go in objects.ToArray())
             {
                 foreach (var c in go.components) c.destroyed = true;

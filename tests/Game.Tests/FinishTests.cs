@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Management;
 using Management.Advertisement;
 using Profiles;
@@ -23,8 +22,6 @@ namespace Game.Tests
         internal static void EnterGame(GameModeType mode, StageType stage, int level = 1, byte car = 0, bool online = true)
         {
             Engine.Reset();
-            // Reset forgets earlier runs' finish windows without OnDisable, so they would still listen to the video events.
-            foreach (var e in typeof(AdvertisementWrapper).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) e.SetValue(null, null);
             if (!online) Application.internetReachability = NetworkReachability.NotReachable;
             Host.Scenes.Start();
             Player.TutorialDone = true;
