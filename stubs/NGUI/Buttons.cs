@@ -107,6 +107,12 @@ public class UIPopupList : MonoBehaviour
             current = null;
         }
     }
+
+    /// <summary>A tap on one of the open list's items.</summary>
+    private void OnItemClick(string item)
+    {
+        value = item;
+    }
 }
 
 /// <summary>Put beside a UIPopupList of language names: a selection becomes Localization's language.</summary>
