@@ -18,20 +18,6 @@ namespace Game.Tests
 
         internal static ProfilePlayer Player => Managers.Profiles.Player;
 
-        /// <summary>Enters a run as the windows do, in an owned car with fuel.</summary>
-        internal static void EnterGame(GameModeType mode, StageType stage, int level = 1, byte car = 0, bool online = true)
-        {
-            Engine.Reset();
-            if (!online) Application.internetReachability = NetworkReachability.NotReachable;
-            Host.Scenes.Start();
-            Player.TutorialDone = true;
-            Player.UnlockedCars.Add(new ProfilePlayerCar(car) { CurrentFuel = 10, MaxFuel = 10, MaxDamage = 10 });
-            var runner = Managers.Runner;
-            (runner.Car, runner.GameMode, runner.Stage, runner.Level) = (car, mode, stage, level);
-            Application.LoadLevel(GameSceneName);
-            Engine.Wait(2);
-        }
-
         internal static void Drive(string end, string window = "WindowStartTa")
         {
             Do("tap " + window + " BtnStart");

@@ -12,23 +12,6 @@ namespace Game.Tests
 {
     public class GameSceneTests : GameTest
     {
-        /// <summary>As a window starts a run: an owned car, the runner's mode, stage and level, then the game scene.</summary>
-        internal static void EnterGame(Mode mode, AppRunner.StageType stage = AppRunner.StageType.SimpleParking, Action<ProfilePlayer> setup = null)
-        {
-            Start();
-            var runner = Managers.Runner;
-            runner.Car = (byte)AppRunner.CarType.Listek;
-            Managers.Profiles.Player.UnlockedCars.Add(new ProfilePlayerCar(runner.Car) { CurrentFuel = 10, MaxFuel = 10, MaxDamage = 10 });
-            setup?.Invoke(Managers.Profiles.Player);
-            runner.GameMode = mode;
-            runner.Stage = stage;
-            runner.Level = 1;
-            runner.UpdateCarInfo(Managers.Profiles.Player);
-            Menu.Toolbar.DisableToolbar();
-            Application.LoadLevel(AppRunner.GameSceneName);
-            Engine.Wait(2);
-        }
-
         private static ToolbarHelper Toolbar => Gui.Toolbar;
 
         /// <summary>One input line, then the window it leads to.</summary>

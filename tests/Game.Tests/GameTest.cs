@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Management;
+using Profiles;
 using UnityEngine;
 using UserInterface;
 using Xunit;
@@ -35,6 +36,28 @@ namespace Game.Tests
             Engine.Reset();
             Host.Scenes.Start();
             Engine.Wait(1);
+        }
+
+        /// <summary>
+        /// Enters a run as the windows start one: an owned car with fuel, the runner's mode, stage and
+        /// level, then the game scene.
+        /// </summary>
+        protected static void EnterGame(AppRunner.GameModeType mode, AppRunner.StageType stage = AppRunner.StageType.SimpleParking, int level = 1, byte car = 0,
+            bool online = true, Action<ProfilePlayer> setup = null)
+        {
+            Engine.Reset();
+            if (!online) Application.internetReachability = NetworkReachability.NotReachable;
+            Host.Scenes.Start();
+            var player = Managers.Profiles.Player;
+            player.TutorialDone = true;
+            player.UnlockedCars.Add(new ProfilePlayerCar(car) { CurrentFuel = 10, MaxFuel = 10, MaxDamage = 10 });
+            setup?.Invoke(player);
+            var runner = Managers.Runner;
+            (runner.Car, runner.GameMode, runner.Stage, runner.Level) = (car, mode, stage, level);
+            runner.UpdateCarInfo(player);
+            Menu.Toolbar.DisableToolbar();
+            Application.LoadLevel(AppRunner.GameSceneName);
+            Engine.Wait(2);
         }
 
         /// <summary>One input line as the host takes it; returns what the screen shows.</summary>

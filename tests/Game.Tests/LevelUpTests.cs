@@ -36,7 +36,7 @@ namespace Game.Tests
         [Fact]
         public void LevelUpDuringTheGameReturnsToTheStartWindow()
         {
-            GameSceneTests.EnterGame(AppRunner.GameModeType.TimeAttack);
+            EnterGame(AppRunner.GameModeType.TimeAttack);
             Managers.Profiles.ActionEarn(0, 0, 100);
             GameSceneTests.See("wait 1", Scene.LevelUp);
             Do("tap LevelUp BtnGetRewardClick Button");
