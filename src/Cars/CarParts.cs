@@ -14,7 +14,6 @@ namespace Cars
         public CarWheels Wheels = new CarWheels();
 
         public bool HighQuality { get; private set; }
-        public Cubemap Cubemap { get; private set; }
         public Texture2D LicensePlate { get; private set; }
 
         public void SetQuality(bool highQuality)
@@ -24,7 +23,7 @@ namespace Cars
 
         public void SetCubemap(Cubemap cubemap)
         {
-            Cubemap = cubemap;
+            // Reflections and materials only show on screen; nothing is rendered here.
         }
 
         public void SetLicensePlate(Texture2D plate)
@@ -58,12 +57,10 @@ namespace Cars
         public int DefaultSet;
 
         public ConfigRims WheelSet { get; private set; }
-        public Material RimMaterial { get; private set; }
 
         public void SetWheelSet(ConfigRims set, Material material)
         {
             WheelSet = set;
-            RimMaterial = material;
         }
     }
 }

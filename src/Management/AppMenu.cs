@@ -56,8 +56,6 @@ namespace Management
 
         public SceneType BackToScene { get; private set; }
 
-        public SceneType LastScene { get; private set; }
-
         public SceneType ActiveScene { get; private set; }
 
         /// <summary>
@@ -229,7 +227,6 @@ namespace Management
             }
 
             SwitchingScenes = true;
-            LastScene = from;
             ActiveScene = to;
             // The level list and the store return to the scene that led to them.
             if (to == SceneType.LevelUp || to == SceneType.StageLevels || (IsStoreScene(to) && !IsStoreScene(from)))

@@ -320,9 +320,9 @@ namespace Management
                 case AchievementsTypes.ValetParkingStreak:
                     return player.ValetParking.CurrentStreak;
                 case AchievementsTypes.LevelsFreeRide:
-                    return LevelsWon(player, GameModeType.FreeRide, null);
+                    return LevelsWon(player, GameModeType.FreeRide);
                 case AchievementsTypes.LevelsLostInAction:
-                    return LevelsWon(player, GameModeType.LostInAction, null);
+                    return LevelsWon(player, GameModeType.LostInAction);
                 case AchievementsTypes.TaStarsNewbiesArea:
                     return Stars(player, StageType.NewbiesArea);
                 case AchievementsTypes.TaStarsSimpleParking:
@@ -344,9 +344,9 @@ namespace Management
             }
         }
 
-        private static int LevelsWon(ProfilePlayer player, GameModeType mode, StageType? stage)
+        private static int LevelsWon(ProfilePlayer player, GameModeType mode)
         {
-            return player.Levels.Count(l => l.GameMode == (byte)mode && l.ProgressPoints > 0 && (stage == null || l.Stage == (byte)stage.Value));
+            return player.Levels.Count(l => l.GameMode == (byte)mode && l.ProgressPoints > 0);
         }
 
         /// <summary>

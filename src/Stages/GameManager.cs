@@ -192,7 +192,7 @@ namespace Stages
         /// The car cannot drive without fuel or when wrecked, outside the free stages and unlimited
         /// time.
         /// </summary>
-        private static bool UsesCar()
+        internal static bool UsesCar()
         {
             var runner = Managers.Runner;
             return AppRunner.CarInfo.Owned != null && runner.GameMode != AppRunner.GameModeType.ValetParking &&

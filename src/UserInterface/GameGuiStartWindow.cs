@@ -15,19 +15,14 @@ namespace UserInterface
         public GameObject MechanicHint;
 
         /// <summary>
-        /// The same rule as the game manager's start: outside the free stages and unlimited time,
-        /// an owned car without fuel or wrecked cannot drive.
+        /// The game manager's start rule: a car it uses that has no fuel or is wrecked cannot drive.
         /// </summary>
         private static bool NeedsMechanic
         {
             get
             {
                 var car = AppRunner.CarInfo.Owned;
-                var runner = Managers.Runner;
-                return car != null && runner.GameMode != AppRunner.GameModeType.ValetParking &&
-                       runner.Stage != AppRunner.StageType.Tutorial && runner.Stage != AppRunner.StageType.NewbiesArea &&
-                       Managers.Profiles.Player.UnlockedFeatures.UnlimitedFuelRepairSeconds <= 0 &&
-                       (car.CurrentFuel <= 0 || car.CurrentDamage >= car.MaxDamage);
+                return Stages.GameManager.UsesCar() && (car.CurrentFuel <= 0 || car.CurrentDamage >= car.MaxDamage);
             }
         }
 

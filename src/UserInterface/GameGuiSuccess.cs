@@ -70,12 +70,12 @@ namespace UserInterface
             Write(RewardWorldsBest.Amount, reward.CoinsWorldsBest);
             Write(RewardLevel.Amount, reward.StarsLevel);
             Write(RewardExtras.Amount, reward.StarsExtras);
-            Write(RewardTotal.Amount, reward.StarsLevel + reward.StarsExtras);
+            Write(RewardTotal.Amount, reward.StarsTotal);
             Write(ExpLevel.Amount, reward.ExpLevel);
             Write(ExpBestTime.Amount, reward.ExpBestTime);
             Write(ExpFirstTry.Amount, reward.ExpFirstTry);
             Write(ExpExtras.Amount, reward.ExpExtras);
-            Write(ExpTotal.Amount, reward.ExpLevel + reward.ExpBestTime + reward.ExpFirstTry + reward.ExpExtras);
+            Write(ExpTotal.Amount, reward.ExpTotal);
         }
 
         /// <summary>

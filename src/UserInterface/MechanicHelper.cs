@@ -106,44 +106,18 @@ namespace UserInterface
 
         private void BtnRefuel()
         {
-            if (!NeedsFuel)
+            if (Pay(NeedsFuel, ref Managers.Profiles.Player.UnlockedFeatures.FreeRefuels, RefuelCoins))
             {
-                NGUITools.PlaySound(SoundError);
-                return;
+                Refuel();
             }
-
-            var features = Managers.Profiles.Player.UnlockedFeatures;
-            if (features.FreeRefuels > 0)
-            {
-                features.FreeRefuels--;
-            }
-            else if (!Pay(RefuelCoins))
-            {
-                return;
-            }
-
-            Refuel();
         }
 
         private void BtnRepair()
         {
-            if (!NeedsRepair)
+            if (Pay(NeedsRepair, ref Managers.Profiles.Player.UnlockedFeatures.FreeRepairs, RepairCoins))
             {
-                NGUITools.PlaySound(SoundError);
-                return;
+                Repair();
             }
-
-            var features = Managers.Profiles.Player.UnlockedFeatures;
-            if (features.FreeRepairs > 0)
-            {
-                features.FreeRepairs--;
-            }
-            else if (!Pay(RepairCoins))
-            {
-                return;
-            }
-
-            Repair();
         }
 
         private void BtnRefuelVideo()
@@ -164,10 +138,23 @@ namespace UserInterface
         }
 
         /// <summary>
-        /// Spends the coins, or opens the coin store when they are not enough.
+        /// Uses a free credit or spends the coins (opening the coin store when they are not enough);
+        /// false when not needed or not paid.
         /// </summary>
-        private bool Pay(int coins)
+        private bool Pay(bool needed, ref int freeCredits, int coins)
         {
+            if (!needed)
+            {
+                NGUITools.PlaySound(SoundError);
+                return false;
+            }
+
+            if (freeCredits > 0)
+            {
+                freeCredits--;
+                return true;
+            }
+
             if (coins > Managers.Profiles.Player.OwnedCoins)
             {
                 NGUITools.PlaySound(SoundError);

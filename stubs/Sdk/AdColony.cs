@@ -9,8 +9,6 @@ public class AdColony
 
     /// <summary>The dashboard's virtual currency per zone id; a zone not listed reports its id as the currency name.</summary>
     public static readonly Dictionary<string, string> ZoneCurrencies = new Dictionary<string, string>();
-    /// <summary>The currency amount a completed video reports.</summary>
-    public static int V4VCAmount = 1;
 
     private static readonly HashSet<string> Zones = new HashSet<string>();
 
@@ -18,7 +16,6 @@ public class AdColony
     {
         OnV4VCResult = null;
         ZoneCurrencies.Clear();
-        V4VCAmount = 1;
         Zones.Clear();
     }
 
@@ -36,7 +33,7 @@ public class AdColony
         if (!IsV4VCAvailable(zoneId)) return false;
         string currency;
         if (!ZoneCurrencies.TryGetValue(zoneId, out currency)) currency = zoneId;
-        OnV4VCResult?.Invoke(true, currency, V4VCAmount);
+        OnV4VCResult?.Invoke(true, currency, 1);
         return true;
     }
 }

@@ -20,11 +20,11 @@ public class FBResult
 
 /// <summary>
 /// The local user's Facebook: dialogs answer at once as the user would.
-/// LoginSucceeds: the user accepts the login dialog; PublishGranted: the user grants "publish_actions" when asked.
+/// The user accepts the login dialog; PublishGranted: the user grants "publish_actions" when asked.
 /// </summary>
 public static class FB
 {
-    public static bool LoginSucceeds = true, PublishGranted = true;
+    public static bool PublishGranted = true;
     public static string LocalUserId = "100000000000001", LocalUserName = "Local Player";
     private static readonly string[] DefaultFriends = { "100000000000002", "100000000000003", "100000000000004" };
     /// <summary>The friends the user picks in the request dialog when none are named.</summary>
@@ -40,24 +40,22 @@ public static class FB
 
     internal static void ResetState()
     {
-        LoginSucceeds = PublishGranted = true;
+        PublishGranted = true;
         Friends.Clear();
         Friends.AddRange(DefaultFriends);
         Permissions.Clear();
         Posts.Clear();
         Requests.Clear();
         _onHideUnity = null;
-        IsInitialized = IsLoggedIn = false;
+        IsLoggedIn = false;
         UserId = "";
     }
 
-    public static bool IsInitialized { get; private set; }
     public static bool IsLoggedIn { get; private set; }
     public static string UserId { get; private set; } = "";
 
     public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
     {
-        IsInitialized = true;
         _onHideUnity = onHideUnity;
         onInitComplete?.Invoke();
     }
@@ -66,16 +64,12 @@ public static class FB
     public static void Login(string scope = "", FacebookDelegate callback = null)
     {
         Dialog();
+        IsLoggedIn = true;
+        UserId = LocalUserId;
+        if (!Permissions.Contains("public_profile")) Permissions.Add("public_profile");
+        foreach (var p in (scope ?? "").Split(',').Select(s => s.Trim()))
+            if (p.Length > 0 && !Permissions.Contains(p) && (p != "publish_actions" || PublishGranted)) Permissions.Add(p);
         var result = new FBResult();
-        if (LoginSucceeds)
-        {
-            IsLoggedIn = true;
-            UserId = LocalUserId;
-            if (!Permissions.Contains("public_profile")) Permissions.Add("public_profile");
-            foreach (var p in (scope ?? "").Split(',').Select(s => s.Trim()))
-                if (p.Length > 0 && !Permissions.Contains(p) && (p != "publish_actions" || PublishGranted)) Permissions.Add(p);
-        }
-        else result.Error = "Login cancelled";
         result.Text = JsonSerializer.Serialize(new { is_logged_in = IsLoggedIn, user_id = UserId, granted_permissions = Permissions });
         callback?.Invoke(result);
     }

@@ -12,29 +12,22 @@ namespace GoogleMobileAds.Api
 
     public class AdRequest
     {
-        public bool ChildDirected;
-
         public class Builder
         {
-            private readonly AdRequest _request = new AdRequest();
-            public Builder TagForChildDirectedTreatment(bool tag) { _request.ChildDirected = tag; return this; }
-            public AdRequest Build() { return _request; }
+            public Builder TagForChildDirectedTreatment(bool tag) { return this; }
+            public AdRequest Build() { return new AdRequest(); }
         }
     }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message;
-    }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
-    /// <summary>A banner: LoadAd fills it, Show and Hide toggle IsShown.</summary>
+    /// <summary>A banner: there is no screen to show it on.</summary>
     public class BannerView
     {
-        public bool IsLoaded, IsShown;
         public BannerView(string adUnitId, AdSize size, AdPosition position) { }
-        public void LoadAd(AdRequest request) { IsLoaded = true; }
-        public void Show() { IsShown = true; }
-        public void Hide() { IsShown = false; }
+        public void LoadAd(AdRequest request) { }
+        public void Show() { }
+        public void Hide() { }
     }
 
     /// <summary>An interstitial: LoadAd loads one at once; Show opens and closes it (raising the events) and uses it up.</summary>

@@ -15,7 +15,6 @@ namespace GooglePlayGames
         public readonly Dictionary<string, double> Achievements = new Dictionary<string, double>();
         /// <summary>Scores reported: leaderboard id and score, in order.</summary>
         public readonly List<KeyValuePair<string, long>> Scores = new List<KeyValuePair<string, long>>();
-        public int AchievementsUIShown;
         public readonly List<string> LeaderboardUIShown = new List<string>();
 
         private bool _signedIn;
@@ -26,7 +25,6 @@ namespace GooglePlayGames
             Instance._signedIn = false;
             Instance.Achievements.Clear();
             Instance.Scores.Clear();
-            Instance.AchievementsUIShown = 0;
             Instance.LeaderboardUIShown.Clear();
         }
 
@@ -55,10 +53,10 @@ namespace GooglePlayGames
         {
             if (!_signedIn) return null;
             double progress;
-            return new BasicApi.Achievement { Id = achievementId, IsUnlocked = Achievements.TryGetValue(achievementId, out progress) && progress >= 100 };
+            return new BasicApi.Achievement { IsUnlocked = Achievements.TryGetValue(achievementId, out progress) && progress >= 100 };
         }
 
-        public void ShowAchievementsUI() { AchievementsUIShown++; }
+        public void ShowAchievementsUI() { }
 
         public void ShowLeaderboardUI(string leaderboardId) { LeaderboardUIShown.Add(leaderboardId); }
 
@@ -74,7 +72,6 @@ namespace GooglePlayGames.BasicApi
 {
     public class Achievement
     {
-        public string Id { get; set; }
         public bool IsUnlocked { get; set; }
     }
 }

@@ -8,10 +8,7 @@ namespace SponsorPay
     public delegate void NativeExceptionHandler(string message);
     public delegate void OfferWallResultHandler(string message);
 
-    public class RequestError
-    {
-        public string Type, Code, Message;
-    }
+    public class RequestError { }
 
     /// <summary>
     /// The "native SDK" answers through the Handle* methods, as its messages to the game object would.
@@ -61,7 +58,7 @@ namespace SponsorPay
         {
             if (!_started)
             {
-                OnDeltaOfCoinsRequestFailed?.Invoke(new RequestError { Type = "ERROR", Code = "NOT_STARTED", Message = "SDK not started" });
+                OnDeltaOfCoinsRequestFailed?.Invoke(new RequestError());
                 return;
             }
             var delta = _unpaid;

@@ -5,7 +5,6 @@ public static class Vungle
 {
     /// <summary>Length in seconds of the video the stand-in plays.</summary>
     public static double VideoLength = 15;
-    public static bool SoundEnabled = true;
     private static bool _initialized;
 
     /// <summary>(time watched, total duration) once a video ends.</summary>
@@ -14,7 +13,6 @@ public static class Vungle
     internal static void ResetState()
     {
         VideoLength = 15;
-        SoundEnabled = true;
         _initialized = false;
         onAdViewedEvent = null;
     }
@@ -23,7 +21,7 @@ public static class Vungle
 
     public static bool isAdvertAvailable() { return _initialized; }
 
-    public static void setSoundEnabled(bool enabled) { SoundEnabled = enabled; }
+    public static void setSoundEnabled(bool enabled) { }
 
     public static void playAd(bool incentivized, string user, int orientation)
     {

@@ -8,12 +8,9 @@ namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-    public enum RuntimePlatform { Android, IPhonePlayer }
-
     public static class Application
     {
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
         public static string loadedLevelName { get; internal set; } = "";
 
@@ -21,18 +18,15 @@ namespace UnityEngine
         public static void Quit() => Engine.Log.Add("Quit");
 
         public static void LoadLevel(string name) => Engine.LoadScene(name, false);
-        public static AsyncOperation LoadLevelAsync(string name) => Engine.LoadScene(name, false);
         public static AsyncOperation LoadLevelAdditiveAsync(string name) => Engine.LoadScene(name, true);
     }
 
-    /// <summary>Game time advances only with the host's frames, by a fixed step, whatever timeScale says.</summary>
+    /// <summary>Game time advances only with the host's frames, by a fixed step.</summary>
     public static class Time
     {
         internal static double now;
         public static float time => (float)now;
         public static float deltaTime => 1f / 30f;
-        public static float realtimeSinceStartup => (float)now;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
 
@@ -76,7 +70,6 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        public static void Vibrate() => Engine.Log.Add("Vibrate");
         public static void StartActivityIndicator() => Engine.Log.Add("StartActivityIndicator");
         public static void StopActivityIndicator() => Engine.Log.Add("StopActivityIndicator");
     }

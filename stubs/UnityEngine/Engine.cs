@@ -43,10 +43,8 @@ namespace UnityEngine
             coroutines.Clear();
             scenes.Clear();
             prefabs.Clear();
-            building = inFrame = 0;
             Time.now = 0;
             Time.frameCount = 0;
-            Time.timeScale = 1;
             Input.pressed.Clear();
             Input.down.Clear();
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -95,11 +93,6 @@ namespace UnityEngine
             var doomed = pendingDestroy.ToArray();
             pendingDestroy.Clear();
             foreach (var o in doomed) DestroyNow(o);
-        }
-
-        public static void Frames(int count)
-        {
-            for (var i = 0; i < count; i++) Frame();
         }
 
         public static void Wait(float seconds)
@@ -210,10 +203,10 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keep = true;
         }
 
-        internal static void Destroy(Object obj, bool immediate)
+        internal static void Destroy(Object obj)
         {
             if (obj == null) return;
-            if (inFrame > 0 && !immediate) { if (!pendingDestroy.Contains(obj)) pendingDestroy.Add(obj); }
+            if (inFrame > 0) { if (!pendingDestroy.Contains(obj)) pendingDestroy.Add(obj); }
             else DestroyNow(obj);
         }
 

@@ -25,17 +25,14 @@ namespace UnityEngine
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
         public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
     }
 
     public struct Vector4
     {
-        public float x, y, z, w;
-        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public float y, w;
     }
 
     public struct Quaternion
@@ -132,18 +129,10 @@ namespace UnityEngine
     public static class Random
     {
         private static System.Random _random = new System.Random();
-        private static int _seed;
 
-        public static int seed
-        {
-            get { return _seed; }
-            set { _seed = value; _random = new System.Random(value); }
-        }
+        public static int seed { set { _random = new System.Random(value); } }
 
         /// <summary>The upper bound is exclusive for ints (min when max &lt;= min).</summary>
         public static int Range(int min, int max) => max <= min ? min : _random.Next(min, max);
-
-        /// <summary>The upper bound is inclusive for floats.</summary>
-        public static float Range(float min, float max) => min + (float)_random.NextDouble() * (max - min);
     }
 }

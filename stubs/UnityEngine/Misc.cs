@@ -22,10 +22,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
     }
 
-    public class Collider : Component
-    {
-        public bool enabled { get; set; } = true;
-    }
+    public class Collider : Component { }
 
     public class BoxCollider : Collider
     {
@@ -41,7 +38,7 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args)
         {
             _className = className;
-            Engine.Log.Add("Java new " + className + "(" + string.Join(", ", args.Select(a => a?.ToString() ?? "null")) + ")");
+            Engine.Log.Add("Java new " + className + Args(args));
         }
 
         public void Call(string methodName, params object[] args) => Record(methodName, args);
@@ -52,7 +49,8 @@ namespace UnityEngine
             return default(T);
         }
 
-        private void Record(string methodName, object[] args) =>
-            Engine.Log.Add("Java " + _className + "." + methodName + "(" + string.Join(", ", args.Select(a => a?.ToString() ?? "null")) + ")");
+        private void Record(string methodName, object[] args) => Engine.Log.Add("Java " + _className + "." + methodName + Args(args));
+
+        private static string Args(object[] args) => "(" + string.Join(", ", args.Select(a => a?.ToString() ?? "null")) + ")";
     }
 }

@@ -27,22 +27,17 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => Alive(o);
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !Alive(this);
         public override int GetHashCode() => base.GetHashCode();
 
         internal Object CloneAsset() => (Object)MemberwiseClone();
 
-        public static void Destroy(Object obj) => Engine.Destroy(obj, false);
-        public static void DestroyImmediate(Object obj) => Engine.Destroy(obj, true);
+        public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);
-        public static Object Instantiate(Object original) => Engine.Instantiate(original);
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original);
 
         public static Object FindObjectOfType(Type type) => Engine.FindObjects(type).FirstOrDefault();
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type).ToArray();
-        public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T)).Cast<T>().ToArray();
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -34,7 +34,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }
@@ -77,23 +76,17 @@ namespace UnityEngine
         public AudioClip(string name) { this.name = name; }
     }
 
-    /// <summary>Loads file:// URLs at once; other URLs fail as if there were no network.</summary>
+    /// <summary>Loads file:// URLs at once; other URLs get no bytes, as if there were no network.</summary>
     public class WWW
     {
         public WWW(string url)
         {
-            try
-            {
-                if (!url.StartsWith("file://")) throw new IOException("Could not resolve host");
-                bytes = File.ReadAllBytes(Uri.UnescapeDataString(url.Substring(7)));
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { error = e.Message; }
+            var path = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring(7)) : null;
+            if (File.Exists(path)) bytes = File.ReadAllBytes(path);
         }
 
         public bool isDone => true;
-        public string error { get; }
         public byte[] bytes { get; }
-        public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
 
         public Texture2D texture
         {
