@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Dragging
 {
     /// <summary>
-    /// Turns the garage camera while the player drags; the garage enables it only while its
-    /// screen is fully shown.
+    /// The garage's drag area: the garage enables it only while its screen is fully shown. The
+    /// camera it would turn is not in this part of the program, so it holds no behaviour.
     /// </summary>
     public class DragDetector : MonoBehaviour
     {

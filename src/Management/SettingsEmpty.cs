@@ -1,6 +1,6 @@
 namespace Management
 {
-    // Settings sections the code declares but reads nothing from yet.
+    // Settings sections the code declares but reads nothing from.
 
     [System.Serializable]
     public class SettingsCoreLoop

@@ -24,7 +24,7 @@ namespace UserInterface
         /// Cleared to make a running AnimateStar jump to its end.
         /// </summary>
         [HideInInspector]
-        public bool Animating { get; set; }
+        public bool Animating;
 
         /// <summary>
         /// Lights the first progress stars.

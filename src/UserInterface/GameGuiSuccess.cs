@@ -45,7 +45,7 @@ namespace UserInterface
         /// Cleared to make a running AnimatePart jump to its end.
         /// </summary>
         [HideInInspector]
-        public bool Animating { get; set; }
+        public bool Animating;
 
         /// <summary>
         /// Shows the panels only for a successful park; the world's best (or paycheck) row only in

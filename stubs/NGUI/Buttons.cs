@@ -38,19 +38,14 @@ public class UIImageButton : MonoBehaviour
 
 public class UIButtonMessage : MonoBehaviour
 {
-    public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
-
     public GameObject target;
     public string functionName;
-    public Trigger trigger = Trigger.OnClick;
-    public bool includeChildren;
 
     private void OnClick()
     {
-        if (!enabled || trigger != Trigger.OnClick || !UIImageButton.Clickable(gameObject) || string.IsNullOrEmpty(functionName)) return;
+        if (!enabled || !UIImageButton.Clickable(gameObject) || string.IsNullOrEmpty(functionName)) return;
         GameObject receiver = target != null ? target : gameObject;
-        if (includeChildren) receiver.BroadcastMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-        else receiver.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+        receiver.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
     }
 }
 

@@ -6,8 +6,6 @@ public class Localization : MonoBehaviour
 {
     private static Localization _instance;
 
-    public string startingLanguage = "English";
-
     private string _language;
     private readonly Dictionary<string, string> _table = new Dictionary<string, string>();
 
@@ -31,7 +29,7 @@ public class Localization : MonoBehaviour
     {
         get
         {
-            if (_language == null) Load(startingLanguage);
+            if (_language == null) Load("English");
             return _language;
         }
         set

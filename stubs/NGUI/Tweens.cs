@@ -9,28 +9,14 @@ public abstract class UITweener : MonoBehaviour
 
     public Method method = Method.Linear;
     public Style style = Style.Once;
-    public float delay;
     public float duration = 1f;
 
     private float _factor;
     private float _direction = 1f;
-    private bool _started;
-    private float _delayLeft;
 
     private void Update()
     {
         float delta = Time.deltaTime;
-        if (!_started)
-        {
-            _started = true;
-            _delayLeft = delay;
-        }
-        if (_delayLeft > 0f)
-        {
-            _delayLeft -= delta;
-            return;
-        }
-
         _factor += (duration > 0f ? delta / duration : 1f) * _direction;
         if (style == Style.Loop && _factor > 1f)
         {
@@ -84,7 +70,6 @@ public abstract class UITweener : MonoBehaviour
     /// <summary>Goes back to the start of the current direction.</summary>
     public void Reset()
     {
-        _started = false;
         _factor = _direction < 0f ? 1f : 0f;
         Sample(_factor);
     }
@@ -93,7 +78,6 @@ public abstract class UITweener : MonoBehaviour
     {
         T tween = go.GetComponent<T>();
         if (tween == null) tween = go.AddComponent<T>();
-        tween._started = false;
         tween._factor = 0f;
         tween._direction = 1f;
         tween.duration = duration;

@@ -25,14 +25,14 @@ public class FBResult
 public static class FB
 {
     public static bool PublishGranted = true;
-    public static string LocalUserId = "100000000000001", LocalUserName = "Local Player";
+    private const string LocalUserId = "100000000000001", LocalUserName = "Local Player";
     private static readonly string[] DefaultFriends = { "100000000000002", "100000000000003", "100000000000004" };
     /// <summary>The friends the user picks in the request dialog when none are named.</summary>
     public static readonly List<string> Friends = new List<string>(DefaultFriends);
     /// <summary>The session's granted permissions.</summary>
     public static readonly List<string> Permissions = new List<string>();
-    /// <summary>Graph POSTs made (query, form data), e.g. stories published to "/me/feed".</summary>
-    public static readonly List<KeyValuePair<string, Dictionary<string, string>>> Posts = new List<KeyValuePair<string, Dictionary<string, string>>>();
+    /// <summary>How many graph POSTs were made, e.g. stories published to "/me/feed".</summary>
+    private static int _posts;
     /// <summary>App requests sent: the friends each went to.</summary>
     public static readonly List<string[]> Requests = new List<string[]>();
 
@@ -44,7 +44,7 @@ public static class FB
         Friends.Clear();
         Friends.AddRange(DefaultFriends);
         Permissions.Clear();
-        Posts.Clear();
+        _posts = 0;
         Requests.Clear();
         _onHideUnity = null;
         IsLoggedIn = false;
@@ -83,7 +83,7 @@ public static class FB
 
     /// <summary>
     /// GET "…/picture…": Texture; other GETs ("/me", "/me?fields=…"): {"id","name"}.
-    /// POST: recorded in Posts, needs "publish_actions"; Text {"id"}.
+    /// POST: counted, needs "publish_actions"; Text {"id"}.
     /// </summary>
     public static void API(string query, HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
     {
@@ -94,8 +94,7 @@ public static class FB
             if (!Permissions.Contains("publish_actions")) result.Error = "(#200) The user hasn't authorized the application to perform this action";
             else
             {
-                Posts.Add(new KeyValuePair<string, Dictionary<string, string>>(query, formData));
-                result.Text = JsonSerializer.Serialize(new { id = UserId + "_" + Posts.Count });
+                result.Text = JsonSerializer.Serialize(new { id = UserId + "_" + ++_posts });
             }
         }
         else if (query.Contains("/picture")) result.Texture = new Texture2D(50, 50);

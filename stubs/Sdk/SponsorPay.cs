@@ -16,7 +16,7 @@ namespace SponsorPay
     /// </summary>
     public class SponsorPayPlugin
     {
-        public static double OfferWallEarnings = 10;
+        private const double OfferWallEarnings = 10;
 
         private double _unpaid;
         private int _transactions;
@@ -35,7 +35,6 @@ namespace SponsorPay
         /// <summary>A new run: every plugin forgets its session, its earnings and its listeners.</summary>
         internal static void ResetState()
         {
-            OfferWallEarnings = 10;
             foreach (var plugin in Live)
             {
                 plugin._unpaid = 0;

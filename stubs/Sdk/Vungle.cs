@@ -4,7 +4,7 @@ using System;
 public static class Vungle
 {
     /// <summary>Length in seconds of the video the stand-in plays.</summary>
-    public static double VideoLength = 15;
+    private const double VideoLength = 15;
     private static bool _initialized;
 
     /// <summary>(time watched, total duration) once a video ends.</summary>
@@ -12,7 +12,6 @@ public static class Vungle
 
     internal static void ResetState()
     {
-        VideoLength = 15;
         _initialized = false;
         onAdViewedEvent = null;
     }

@@ -12,7 +12,7 @@ namespace UnityEngine
     public static class Engine
     {
         public static readonly List<string> Log = new List<string>();
-        public static string ResourcesFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static string ResourcesFolder { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         private static readonly List<GameObject> objects = new List<GameObject>();
         private static readonly List<MonoBehaviour> pendingWake = new List<MonoBehaviour>();

@@ -40,8 +40,8 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
+        private readonly byte[] bytes;
         public TextAsset(byte[] bytes) { this.bytes = bytes; }
-        public byte[] bytes { get; }
         public string text => new StreamReader(new MemoryStream(bytes), Encoding.UTF8, true).ReadToEnd();
     }
 
@@ -85,8 +85,9 @@ namespace UnityEngine
             if (File.Exists(path)) bytes = File.ReadAllBytes(path);
         }
 
+        private readonly byte[] bytes;
+
         public bool isDone => true;
-        public byte[] bytes { get; }
 
         public Texture2D texture
         {

@@ -24,8 +24,8 @@ namespace Management.Advertisement
         public override void ShowFullscreen(UserInterface.UserInterfaceHelper.SceneType? sceneAfter)
         {
             _sceneAfter = sceneAfter;
-            // Readiness is checked again here, so calling this with no ad loaded does nothing
-            // rather than reaching showAd.
+            // Readiness is checked again here: with no ad loaded no ad shows, and the stored scene
+            // follows only when the game returns from the background.
             if(AdBuddizBinding.isReadyToShowAd())
                 AdBuddizBinding.showAd();
         }
