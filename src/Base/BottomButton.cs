@@ -33,7 +33,7 @@ namespace Base
 
         private void OnClick()
         {
-            if (_isEnabled && Target != null)
+            if (_isEnabled)
             {
                 Target.SendMessage("BottomButtonClick", Scene);
             }

@@ -246,10 +246,7 @@ namespace UserInterface
         private static void LeaveScene()
         {
             var toolbar = Managers.AppGameGui != null ? Managers.AppGameGui.Toolbar : Managers.AppMenu.Toolbar;
-            if (toolbar != null)
-            {
-                toolbar.DisableToolbar();
-            }
+            toolbar.DisableToolbar();
         }
 
         protected IEnumerator ShowTooltip(GameObject tooltip, float delay)
