@@ -19,6 +19,8 @@ namespace Host
             atlases.Japanese = "Japanese";
             atlases.Korean = "Korean";
             RegisterFontReferences();
+            Under(options.Facebook, new GameObject("FacebookLabel").AddComponent<UILabel>());
+            options.Facebook.GetComponentInChildren<UILabel>().text = "Disconnect Facebook";
 
             var root = options.transform.root;
             var menu = root.GetComponent<AppMenu>();

@@ -110,8 +110,6 @@ namespace Management
         public static void Logout()
         {
             FB.Logout();
-            UserName = null;
-            Avatar = null;
         }
 
         /// <summary>

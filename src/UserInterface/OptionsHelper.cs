@@ -341,6 +341,7 @@ namespace UserInterface
             this.UpdateOption(this.MuteSound, settings.Sound.MuteSound);
 
             this.RefreshGoogleButtons();
+            this.RefreshFacebookButtons();
 
             // Нельзя вносить изменения в UI до его инициализации
             if (this.LayoutAlpha != null)

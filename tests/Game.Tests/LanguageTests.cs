@@ -20,16 +20,15 @@ namespace Game.Tests
         {
             Start();
             Do("tap MainMenu BottomButtonClick Settings");
-            Menu.Options.LanguageMenu.value = "Japanese";
+            Assert.Contains("Options: Settings | サインイン", Do("tap LanguageMenu OnItemClick Japanese"));
             Assert.Equal("Japanese", Localization.instance.currentLanguage);
-            Assert.StartsWith("GooglePlus_SignIn", Menu.Options.GoogleSignInLabel.text);
             Assert.Same(Atlases.JapaneseAtlases.TextSmall, Font("Text_Small"));
             Do("back");
 
             Start();
             Assert.Equal("Japanese", Localization.instance.currentLanguage);
             Assert.Same(Atlases.JapaneseAtlases.HeadersLarge, Font("Headers_Large"));
-            Assert.Contains("Options: Settings_Title", Do("tap MainMenu BottomButtonClick Settings"));
+            Assert.Contains("Options: 設定 | サインイン", Do("tap MainMenu BottomButtonClick Settings"));
         }
 
         [Fact]

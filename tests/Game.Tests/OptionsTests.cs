@@ -100,6 +100,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FacebookPanelsFollowLoginAndLogout()
+        {
+            Start();
+            Assert.DoesNotContain("Disconnect Facebook", Do("tap MainMenu BottomButtonClick Settings"));
+            Assert.False(Options.FacebookPublishing.activeSelf);
+            Do("back");
+            Do("tap MainMenu BottomButtonClick Facebook");
+            Do("tap Facebook BtnFacebook");
+            Do("tap Rating BtnRateLater");
+            Do("back");
+            Assert.Contains("Options: Settings | Disconnect Facebook", Do("tap MainMenu BottomButtonClick Settings"));
+            Assert.True(Options.FacebookPublishing.activeSelf && Options.FacebookPublishingAllow.activeSelf && !Options.FacebookPublishingDisallow.activeSelf);
+            Do("tap Options BtnFacebookDisconnect");
+            Do("back");
+            Assert.DoesNotContain("Disconnect Facebook", Do("tap MainMenu BottomButtonClick Settings"));
+            Assert.False(Options.FacebookPublishing.activeSelf);
+        }
+
+        [Fact]
         public void FacebookPublishingAndDisconnect()
         {
             Start();

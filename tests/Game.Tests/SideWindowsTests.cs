@@ -70,6 +70,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FacebookReloginAfterDisconnectShowsTheName()
+        {
+            Start();
+            Do("tap MainMenu BottomButtonClick Facebook");
+            Do("tap Facebook BtnFacebook");
+            Do("tap Rating BtnRateLater");
+            Do("back");
+            Do("tap MainMenu BottomButtonClick Settings");
+            Do("tap Options BtnFacebookDisconnect");
+            Do("back");
+            Do("tap MainMenu BottomButtonClick Facebook");
+            Assert.Contains("Facebook: Welcome, Local Player!", Do("tap Facebook BtnFacebook"));
+        }
+
+        [Fact]
         public void InformationShowsTheBundleVersion()
         {
             Start();
