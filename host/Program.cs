@@ -19,7 +19,7 @@ namespace Host
             Scenes.Start();
             Console.WriteLine(Screen());
             string line;
-            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            while (!Engine.HasQuit && (line = Console.ReadLine()) != null)
             {
                 if (line.Trim().Length == 0)
                 {
@@ -38,12 +38,13 @@ namespace Host
                 Console.WriteLine(Screen());
             }
 
+            Application.Quit();
             return 0;
         }
 
         /// <summary>
-        /// Runs one input line: tap, back, pause, resume, wait, park, crash or slow. The frames that
-        /// follow let the switch between windows finish.
+        /// Runs one input line: tap, back, pause, resume, wait, park, crash, slow or quit. The frames
+        /// that follow let the switch between windows finish.
         /// </summary>
         public static void Execute(string line)
         {
@@ -75,6 +76,9 @@ namespace Host
 
                     manager.SendMessage(words[0] == "park" ? "OnParked" : words[0] == "crash" ? "OnCrashed" : "OnTooSlow");
                     break;
+                case "quit":
+                    Application.Quit();
+                    return;
                 default:
                     throw new InvalidOperationException("unknown input: " + words[0]);
             }
@@ -89,6 +93,24 @@ namespace Host
         public static void Tap(string window, string handler, string argument)
         {
             var target = Find(window) ?? throw new InvalidOperationException("no window " + window);
+            var helper = target.GetComponent<UserInterfaceHelper>();
+            if (!target.activeInHierarchy || (helper != null && !helper.IsVisible))
+            {
+                throw new InvalidOperationException(window + " does not show");
+            }
+
+            if (!target.GetComponents<MonoBehaviour>().Any(c => Engine.FindMessage(c.GetType(), handler, true) != null))
+            {
+                throw new InvalidOperationException(window + " has no " + handler);
+            }
+
+            // A handler the scene's buttons send to this object is reached through a button that shows.
+            var buttons = Engine.Objects.SelectMany(g => g.GetComponents<UIButtonMessage>()).Where(b => b.target == target && b.functionName == handler).ToList();
+            if (buttons.Count > 0 && !buttons.Any(b => b.gameObject.activeInHierarchy))
+            {
+                throw new InvalidOperationException(handler + " does not show");
+            }
+
             if (argument == null)
             {
                 target.SendMessage(handler);
@@ -121,7 +143,10 @@ namespace Host
             return Engine.Objects.Where(g => g.name == name).OrderBy(g => g.GetComponent<UserInterfaceHelper>() != null ? 0 : 1).ThenBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
         }
 
-        /// <summary>The active window and the text of the visible labels of every window that shows.</summary>
+        /// <summary>
+        /// The active window, the text of the visible labels of every window that shows, and what
+        /// the stand-ins showed since (ads, pages, the quit).
+        /// </summary>
         public static string Screen()
         {
             var text = new StringBuilder();
@@ -135,6 +160,9 @@ namespace Host
                     .Select(l => l.text);
                 text.AppendLine("  " + window.name + ": " + string.Join(" | ", labels));
             }
+
+            text.Append(string.Concat(Engine.Shown.Select(s => "  shown: " + s + Environment.NewLine)));
+            Engine.Shown.Clear();
 
             return text.ToString().TrimEnd();
         }

@@ -21,7 +21,8 @@ namespace Host
             }
 
             Under(finish.CarBonusHolder, finish.CarBonus);
-            Under(finish.WorldRecord, finish.WorldRecordLabel);
+            var recordOk = new GameObject("WorldRecordOk");
+            Under(finish.WorldRecord, finish.WorldRecordLabel, recordOk.transform);
             Under(finish.WatchVideo, finish.WatchVideoReward);
             Under(finish.GoogleLeaderboardsPanel, finish.GoogleTotalPoints, finish.GoogleLevelPoints);
             Under(finish.Times.Parent, finish.Times.Time, finish.Times.WorldRecord);
@@ -39,6 +40,11 @@ namespace Host
                 Under(tile.Parent, tile.Button, tile.PriceHolder.transform, tile.VideoIcon.transform);
                 Under(tile.PriceHolder, tile.Price);
             }
+
+            // The popup's and the tiles' buttons send their messages to the window, as NGUI's UIButtonMessage does.
+            Message(recordOk, finish, "BtnWorldRecordOk");
+            Message(finish.FailureFlashback.Button.gameObject, finish, "BtnFlashback");
+            Message(finish.FailureSkipLevel.Button.gameObject, finish, "BtnSkipLevel");
 
             Stars(finish.LevelProgressTa, 3);
             Stars(finish.LevelProgressFr, 5);
@@ -80,6 +86,13 @@ namespace Host
         {
             foreach (var child in children)
                 child.transform.SetParent(parent.transform, false);
+        }
+
+        private static void Message(GameObject button, Component target, string functionName)
+        {
+            var message = button.AddComponent<UIButtonMessage>();
+            message.target = target.gameObject;
+            message.functionName = functionName;
         }
     }
 }

@@ -197,6 +197,16 @@ namespace Management
         }
 
         /// <summary>
+        /// The session ends: its time goes into the time in game, and the player is saved.
+        /// </summary>
+        private void OnApplicationQuit()
+        {
+            var profiles = UserInterfaceHelper.Managers.Profiles;
+            profiles.Player.Statistics.Totals.TimeInGame += Time.time;
+            profiles.Save(true, false);
+        }
+
+        /// <summary>
         /// Rebuilds CarInfo for Car from the profile. The loaded model stays: the garage compares its
         /// type with the new one and replaces it.
         /// </summary>

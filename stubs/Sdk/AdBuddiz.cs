@@ -16,6 +16,7 @@ public static class AdBuddizBinding
     {
         if (!_initialized) return;
         AdsShown++;
+        UnityEngine.Engine.Show("AdBuddiz interstitial");
         UnityEngine.Engine.ApplicationPause(true);
         UnityEngine.Engine.ApplicationPause(false);
     }

@@ -31,6 +31,7 @@ public class AdColony
     public static bool ShowV4VC(bool popupResult, string zoneId)
     {
         if (!IsV4VCAvailable(zoneId)) return false;
+        UnityEngine.Engine.Show("AdColony video");
         string currency;
         if (!ZoneCurrencies.TryGetValue(zoneId, out currency)) currency = zoneId;
         OnV4VCResult?.Invoke(true, currency, 1);

@@ -51,7 +51,7 @@ namespace GoogleMobileAds.Api
         {
             if (!_loaded) return;
             _loaded = false;
-            UnityEngine.Engine.Log.Add("AdMob interstitial");
+            UnityEngine.Engine.Show("AdMob interstitial");
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }

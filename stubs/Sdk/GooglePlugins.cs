@@ -24,7 +24,11 @@ namespace Plugins.Google.Android
         /// <summary>How many times the game's Play-store page was opened.</summary>
         public static int RateCount;
 
-        public static void Rate() { RateCount++; }
+        public static void Rate()
+        {
+            RateCount++;
+            UnityEngine.Engine.Show("Play-store page");
+        }
 
         internal static void ResetState() { RateCount = 0; }
     }

@@ -26,7 +26,7 @@ public class HZInterstitialAd
     public static void show(string tag)
     {
         if (!isAvailable(tag)) { _listener?.Invoke("failed", tag); return; }
-        UnityEngine.Engine.Log.Add("HeyZap interstitial");
+        UnityEngine.Engine.Show("HeyZap interstitial");
         _listener?.Invoke("show", tag);
         _listener?.Invoke("hide", tag);
     }
@@ -55,6 +55,7 @@ public class HZIncentivizedAd
     public static void show(string tag)
     {
         if (!Fetched.Remove(tag)) { _listener?.Invoke("failed", tag); return; }
+        UnityEngine.Engine.Show("HeyZap video");
         _listener?.Invoke("show", tag);
         _listener?.Invoke("incentivized_result_complete", tag);
         _listener?.Invoke("hide", tag);

@@ -68,6 +68,7 @@ namespace SponsorPay
 
         public void LaunchOfferWall(string currencyName)
         {
+            UnityEngine.Engine.Show("SponsorPay offer wall");
             _unpaid += OfferWallEarnings;
             HandleOfferWallResultFromSDK("CLOSE_FINISHED");
         }

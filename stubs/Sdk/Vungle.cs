@@ -25,6 +25,8 @@ public static class Vungle
 
     public static void playAd(bool incentivized, string user, int orientation)
     {
-        if (_initialized) onAdViewedEvent?.Invoke(VideoLength, VideoLength);
+        if (!_initialized) return;
+        UnityEngine.Engine.Show("Vungle video");
+        onAdViewedEvent?.Invoke(VideoLength, VideoLength);
     }
 }

@@ -28,7 +28,7 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string zoneId = null, ShowOptions options = null)
         {
-            Engine.Log.Add("UnityAds Show " + zoneId);
+            if (_initialized) Engine.Show("UnityAds video");
             options?.resultCallback?.Invoke(_initialized ? ShowResult.Finished : ShowResult.Failed);
         }
     }

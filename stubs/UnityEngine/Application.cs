@@ -14,8 +14,8 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static string loadedLevelName { get; internal set; } = "";
 
-        public static void OpenURL(string url) => Engine.Log.Add("OpenURL " + url);
-        public static void Quit() => Engine.Log.Add("Quit");
+        public static void OpenURL(string url) => Engine.Show("page " + url);
+        public static void Quit() => Engine.Quit();
 
         public static void LoadLevel(string name) => Engine.LoadScene(name, false);
         public static AsyncOperation LoadLevelAdditiveAsync(string name) => Engine.LoadScene(name, true);

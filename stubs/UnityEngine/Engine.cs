@@ -12,6 +12,13 @@ namespace UnityEngine
     public static class Engine
     {
         public static readonly List<string> Log = new List<string>();
+
+        /// <summary>What the stand-ins showed the player outside the windows (ads, pages, the quit); also logged. The host prints and clears it.</summary>
+        public static readonly List<string> Shown = new List<string>();
+
+        /// <summary>Set by Application.Quit: no more frames run.</summary>
+        public static bool HasQuit { get; private set; }
+
         public static string ResourcesFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         private static readonly List<GameObject> objects = new List<GameObject>();
@@ -50,6 +57,8 @@ namespace UnityEngine
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Application.loadedLevelName = "";
             Log.Clear();
+            Shown.Clear();
+            HasQuit = false;
             // The SDK stand-ins keep their own state in statics: each such class has an internal static ResetState().
             foreach (var reset in typeof(Engine).Assembly.GetTypes().Select(t => t.GetMethod("ResetState", BindingFlags.Static | BindingFlags.NonPublic, Type.EmptyTypes)).Where(m => m != null))
                 reset.Invoke(null, null);
@@ -98,7 +107,24 @@ namespace UnityEngine
         public static void Wait(float seconds)
         {
             var end = Time.now + seconds - 1e-6;
-            while (Time.now < end) Frame();
+            while (Time.now < end && !HasQuit) Frame();
+        }
+
+        /// <summary>The player sees this outside the windows.</summary>
+        public static void Show(string what)
+        {
+            Log.Add(what);
+            Shown.Add(what);
+        }
+
+        /// <summary>Unity sends OnApplicationQuit to every live behaviour, once, and ends the game.</summary>
+        internal static void Quit()
+        {
+            if (HasQuit) return;
+            HasQuit = true;
+            Show("quit");
+            foreach (var b in Behaviours())
+                if (b.awoken && !b.destroyed && b.go.activeInHierarchy) Call(b, "OnApplicationQuit");
         }
 
         public static void PressKey(KeyCode key) => Input.pressed.Add(key);
@@ -274,7 +300,7 @@ namespace UnityEngine
             return methods[(type, name)] = list.ToArray();
         }
 
-        internal static MethodInfo FindMessage(Type type, string name, bool hasArg)
+        public static MethodInfo FindMessage(Type type, string name, bool hasArg)
         {
             var ms = Methods(type, name);
             return (hasArg ? ms.FirstOrDefault(m => m.GetParameters().Length == 1) : null)

@@ -49,7 +49,12 @@ namespace UnityEngine
             return default(T);
         }
 
-        private void Record(string methodName, object[] args) => Engine.Log.Add("Java " + _className + "." + methodName + Args(args));
+        private void Record(string methodName, object[] args)
+        {
+            Engine.Log.Add("Java " + _className + "." + methodName + Args(args));
+            // The only Java interstitial the game shows is Tappx's.
+            if (methodName == "showInterstitial") Engine.Show("Tappx interstitial");
+        }
 
         private static string Args(object[] args) => "(" + string.Join(", ", args.Select(a => a?.ToString() ?? "null")) + ")";
     }

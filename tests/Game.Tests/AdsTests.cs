@@ -87,8 +87,10 @@ namespace Game.Tests
         public void FullscreenEveryThirdStartWindowAfterAParkUnlessTheCarIsEmpty()
         {
             TwoSessions();
-            EnterGame(GameModeType.TimeAttack, StageType.SimpleParking);
+            // Far enough from the next level that no level-up window covers the finish window.
+            EnterGame(GameModeType.TimeAttack, StageType.SimpleParking, setup: p => (p.Experience, p.PlayerLevel) = (100, 2));
             Drive("park");
+            Do("tap WorldRecordOk OnClick");
             for (var i = 0; i < 2; i++)
             {
                 Do("tap WindowFinish BtnRetry b");
@@ -100,8 +102,7 @@ namespace Game.Tests
             Assert.Equal(0, Shown("AdMob"));
             Player.UnlockedCars[0].CurrentFuel = 5;
             Drive("park");
-            Do("tap WindowFinish BtnRetry b");
-            Assert.Equal(1, Shown("AdMob"));
+            Assert.Contains("shown: AdMob interstitial", Do("tap WindowFinish BtnRetry b"));
             Assert.Equal(SceneType.GameWindowStartTimeAttack, Gui.ActiveScene);
         }
 

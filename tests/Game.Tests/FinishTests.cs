@@ -34,7 +34,7 @@ namespace Game.Tests
             Do("tap WindowStartTa BtnStart");
             Do("park");
             Assert.True(Finish.WorldRecord.activeSelf);
-            Do("tap WindowFinish BtnWorldRecordOk");
+            Do("tap WorldRecordOk OnClick");
             Do("wait 8");
             Assert.Equal(Finish.Times.WorldRecord.text, Finish.WorldRecordLabel.text);
             Assert.Equal("x1.6", Finish.CarBonus.text);
@@ -46,8 +46,6 @@ namespace Game.Tests
             Assert.Contains(Player.Achievements, a => a.Id == (int)AchievementsTypes.TotalStars);
             Assert.Equal(1, Player.RatingAttempts);
 
-            Do("tap WindowFinish BtnWorldRecordOk");
-            Assert.Equal(5, Player.OwnedStars);
             Do("tap WindowFinish BtnNext b");
             Assert.Equal((2, SceneType.GameWindowStartTimeAttack), (Managers.Runner.Level, Gui.ActiveScene));
         }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using GooglePlayGames;
 using Management;
@@ -83,6 +85,7 @@ namespace Game.Tests
             Do("tap Options BtnGoogleSignIn");
             Assert.True(AppGooglePlus.IsAuthenticated);
             Assert.Equal(coins + 100, player.OwnedCoins);
+            Do("back");
             Do("tap MainMenu BottomButtonClick Profile");
             Do("tap Profile BtnGoogleLeaderboards");
             Assert.Equal(new[] { AppGooglePlus.LeaderTimeAttack }, games.LeaderboardUIShown);
@@ -114,11 +117,10 @@ namespace Game.Tests
             Assert.Equal(coins + 100, player.OwnedCoins);
             Assert.True(player.GooglePlusOneDone);
 
-            Do("tap MainMenu BtnRate");
+            Assert.Contains("shown: Play-store page", Do("tap MainMenu BtnRate"));
             Assert.Equal(2, GoogleAndroid.RateCount);
             Assert.True(player.RatingCompleted);
-            Do("tap MainMenu BtnSmasherAd");
-            Assert.Contains("OpenURL " + Managers.Runner.Config.Settings.SmasherAd.ClickUrl, Engine.Log);
+            Assert.Contains("shown: page " + Managers.Runner.Config.Settings.SmasherAd.ClickUrl, Do("tap MainMenu BtnSmasherAd"));
         }
 
         [Fact]
@@ -149,10 +151,35 @@ namespace Game.Tests
             Do("back");
             Do("tap Quit BtnQuitNo");
             Assert.Equal(SceneType.Events, Menu.ActiveScene);
-            Do("back");
-            Do("tap Quit BtnQuitYes");
-            Assert.Equal(SceneType.None, Menu.ActiveScene);
-            Assert.Contains("Quit", Engine.Log);
+        }
+
+        [Fact]
+        public void TapRefusesWhatDoesNotShowAndChangesNothing()
+        {
+            Start();
+            Assert.Equal("Options does not show", Assert.Throws<InvalidOperationException>(() => Do("tap Options OptionMuteSound")).Message);
+            Assert.False(Managers.Profiles.Options.Sound.MuteSound);
+            Assert.Equal("MainMenu has no BtnMissing", Assert.Throws<InvalidOperationException>(() => Do("tap MainMenu BtnMissing")).Message);
+
+            Do("tap MainMenu BottomButtonClick GameTutorial");
+            FinishTests.Drive("crash", "Tutorial");
+            var coins = Managers.Profiles.Player.OwnedCoins;
+            Assert.Equal("BtnFlashback does not show", Assert.Throws<InvalidOperationException>(() => Do("tap WindowFinish BtnFlashback b")).Message);
+            Assert.Equal((coins, SceneType.GameWindowFinish), (Managers.Profiles.Player.OwnedCoins, Gui.ActiveScene));
+        }
+
+        [Fact]
+        public void QuitDialogYesEndsTheProgramAfterItsScreen()
+        {
+            var output = new StringWriter();
+            var stdout = Console.Out;
+            Console.SetIn(new StringReader("back\ntap Quit BtnQuitYes\ntap MainMenu BottomButtonClick Garage\n"));
+            Console.SetOut(output);
+            Assert.Equal(0, Host.Program.Main());
+            Console.SetOut(stdout);
+            Assert.True(Engine.HasQuit);
+            Assert.EndsWith("[Menu] None\n  Toolbar: [*] 0  [@] 100 | 1\n  shown: quit", output.ToString().TrimEnd());
+            Assert.True(Serializer.Load<ProfilePlayer>(Folder + "player.pref", Serializer.EncryptionType.Byte).Statistics.Totals.TimeInGame > 0);
         }
     }
 }

@@ -32,6 +32,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RateAndTimeInGameAreSavedWhenTheGameQuits()
+        {
+            Start();
+            Do("tap MainMenu BtnRate");
+            Do("wait 60");
+            Do("quit");
+
+            Start();
+            Assert.False(Menu.MainMenu.Rate.activeSelf);
+            Assert.InRange(Managers.Profiles.Player.Statistics.Totals.TimeInGame, 60, 70);
+        }
+
+        [Fact]
         public void SettingsXmlLoadsWithItsEconomy()
         {
             var text = ((TextAsset)Resources.Load("settings", typeof(TextAsset))).text;

@@ -30,6 +30,8 @@ namespace Game.Tests
             Assert.Equal("1/" + Managers.Runner.Config.Achievements.Sum(a => a.Progress.Length), profile.Achievments.text);
             Assert.True(profile.GoogleLeaderboards.isEnabled);
 
+            Do("back");
+            Do("tap MainMenu BottomButtonClick Settings");
             Do("tap Options BtnGoogleSignOut");
             Do("back");
             Do("tap MainMenu BottomButtonClick Profile");
@@ -58,7 +60,11 @@ namespace Game.Tests
             Start();
             Do("tap MainMenu BottomButtonClick Facebook");
             Do("tap Facebook BtnFacebook");
+            Do("tap Rating BtnRateLater");
+            Do("back");
+            Do("tap MainMenu BottomButtonClick Settings");
             Do("tap Options BtnFacebookDisconnect");
+            Do("back");
             Do("tap MainMenu BottomButtonClick Facebook");
             Assert.False(Menu.Facebook.LoginReward.gameObject.activeSelf);
             var coins = Managers.Profiles.Player.OwnedCoins;
