@@ -12,6 +12,7 @@ namespace Host
             options.CheckboxOff = "checkbox_off";
             options.LanguageMenu.items.AddRange(new[] { "English", "Japanese", "Korean" });
             options.LanguageMenu.gameObject.AddComponent<LanguageSelection>();
+            Under(options.GoogleSignIn, options.GoogleSignInLabel);
 
             var atlases = new GameObject("LocalizationAtlases").AddComponent<LocalizationAtlasHelper>();
             atlases.transform.parent = options.transform.root;
@@ -25,15 +26,11 @@ namespace Host
             var gui = root.GetComponent<AppGameGui>();
             var loading = menu != null ? menu.LoadingWindow : gui.LoadingWindow;
             loading.Panel.SetActive(false);
+            Under(loading.Panel, loading.Background, loading.BackgroundGlow, loading.Label);
             loading.GlowOffset = new Vector3(0, -4, 0);
             if (menu != null)
             {
                 menu.MenuMusic.clip = new AudioClip("menu_music");
-            }
-            else
-            {
-                gui.Controls.Steering.localPosition = new Vector3(-500, 0, 0);
-                gui.Controls.Pedals.localPosition = new Vector3(500, 0, 0);
             }
         }
 
