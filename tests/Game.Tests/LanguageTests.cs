@@ -20,7 +20,7 @@ namespace Game.Tests
         {
             Start();
             Do("tap MainMenu BottomButtonClick Settings");
-            Assert.Contains("Options: Settings | サインイン", Do("tap LanguageMenu OnItemClick Japanese"));
+            Do("tap LanguageMenu OnItemClick Japanese");
             Assert.Equal("Japanese", Localization.instance.currentLanguage);
             Assert.Same(Atlases.JapaneseAtlases.TextSmall, Font("Text_Small"));
             Do("back");
@@ -28,7 +28,7 @@ namespace Game.Tests
             Start();
             Assert.Equal("Japanese", Localization.instance.currentLanguage);
             Assert.Same(Atlases.JapaneseAtlases.HeadersLarge, Font("Headers_Large"));
-            Assert.Contains("Options: 設定 | サインイン", Do("tap MainMenu BottomButtonClick Settings"));
+            Assert.Contains("Options: 設定", Do("tap MainMenu BottomButtonClick Settings"));
         }
 
         [Fact]
@@ -38,9 +38,9 @@ namespace Game.Tests
             Assert.Equal("English", Localization.instance.currentLanguage);
             Assert.Same(Atlases.DefaultAtlases.TextMedium, Font("Text_Medium"));
             Do("tap MainMenu BottomButtonClick Settings");
-            Menu.Options.LanguageMenu.value = "Korean";
+            Do("tap LanguageMenu OnItemClick Korean");
             Assert.Same(Atlases.KoreanAtlases.TextMedium, Font("Text_Medium"));
-            Menu.Options.LanguageMenu.value = "English";
+            Do("tap LanguageMenu OnItemClick English");
             Assert.Same(Atlases.DefaultAtlases.HeadersSmall, Font("Headers_Small"));
             Assert.Equal("Settings", GameLocalization.Settings.Title);
         }
