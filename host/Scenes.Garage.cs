@@ -31,7 +31,7 @@ namespace Host
 
             var buttons = new[]
             {
-                (garage.Menu.BtnCars, UserInterfaceHelper.SceneType.Garage), (garage.Menu.BtnUpgrades, UserInterfaceHelper.SceneType.CarUpgrades),
+                (garage.Menu.BtnCars, UserInterfaceHelper.SceneType.CarPicker), (garage.Menu.BtnUpgrades, UserInterfaceHelper.SceneType.CarUpgrades),
                 (garage.Menu.BtnCustomization, UserInterfaceHelper.SceneType.CarUpgrades), (garage.Menu.BtnMechanic, UserInterfaceHelper.SceneType.CarMechanic),
                 (garage.Menu.BtnDrive, UserInterfaceHelper.SceneType.GameModePicker)
             };
@@ -40,6 +40,8 @@ namespace Host
                 button.Target = garage.gameObject;
                 button.Scene = scene;
             }
+
+            SetTile<CarTile>(menu.CarPicker, menu.CarPicker.PrefabTile);
 
             var modes = menu.GameModePicker;
             modes.DisabledColor = new Color(0.4f, 0.4f, 0.4f);
@@ -79,6 +81,16 @@ namespace Host
             var child = new GameObject(name);
             child.transform.SetParent(parent.transform, false);
             return child.AddComponent<T>();
+        }
+
+        /// <summary>A picker's tile prefab: its tile and the button that sends TileSelect to the picker; the picker's widgets sit in its panel.</summary>
+        private static void SetTile<T>(UserInterfaceHelper picker, GameObject prefab) where T : Component
+        {
+            Engine.FillReferences(prefab.AddComponent<T>());
+            var button = prefab.AddComponent<UIButtonMessage>();
+            button.target = picker.gameObject;
+            button.functionName = "TileSelect";
+            InPanel(picker);
         }
 
         static partial void SetLevelPicker(UserInterface.LevelPickerHelper picker)

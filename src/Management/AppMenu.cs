@@ -29,6 +29,7 @@ namespace Management
         public UserInterface.ToolbarHelper Toolbar;
         public UserInterface.MainMenuHelper MainMenu;
         public UserInterface.GarageHelper Garage;
+        public UserInterface.CarPickerHelper CarPicker;
         public UserInterface.GameModeHelper GameModePicker;
         public UserInterface.LevelPickerHelper LevelPicker;
         public UserInterface.MechanicHelper Mechanic;
@@ -167,6 +168,7 @@ namespace Management
                 case SceneType.GameModePicker:
                 case SceneType.CarMechanic:
                 case SceneType.CarUpgrades:
+                case SceneType.CarPicker:
                     back = SceneType.Garage;
                     break;
                 case SceneType.StagePicker:
@@ -290,6 +292,8 @@ namespace Management
                     return MainMenu;
                 case SceneType.Garage:
                     return Garage;
+                case SceneType.CarPicker:
+                    return CarPicker;
                 case SceneType.GameModePicker:
                     return GameModePicker;
                 case SceneType.StagePicker:

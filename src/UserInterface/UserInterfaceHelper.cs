@@ -44,7 +44,8 @@ namespace UserInterface
             Profile,
             Facebook,
             Information,
-            ValetParking
+            ValetParking,
+            CarPicker
         }
 
         /// <summary>

@@ -123,7 +123,7 @@ namespace Game.Tests
             Do("tap WindowFinish BtnFinish b");
             Assert.Equal((SceneType.Garage, 1), (Menu.ActiveScene, Player.LastGame.Level));
 
-            EnterGame(GameModeType.FreeRide, StageType.SimpleParking, 2);
+            EnterGame(GameModeType.FreeRide, StageType.SimpleParking, 2, setup: p => p.PlayerLevel = 3);
             Drive("crash", "WindowStartFr");
             Do("tap WindowFinish BtnStartAgain b");
             Assert.Equal((1, SceneType.GameWindowStartFreeRide), (Managers.Runner.Level, Gui.ActiveScene));

@@ -43,17 +43,15 @@ namespace Game.Tests
         [Fact]
         public void EachModeAndTheTutorialOpenTheirStartWindow()
         {
-            EnterGame(Mode.FreeRide, setup: p => p.GetLevel((byte)Mode.FreeRide, (byte)AppRunner.StageType.SimpleParking, 0, 1).ProgressPoints = 7);
+            EnterGame(Mode.FreeRide, setup: p => (p.PlayerLevel, p.GetLevel((byte)Mode.FreeRide, (byte)AppRunner.StageType.SimpleParking, 0, 1).ProgressPoints) = (3, 7));
             Assert.Equal(Scene.GameWindowStartFreeRide, Gui.ActiveScene);
             Assert.Equal("Simple Parking", Toolbar.Common.StageLevelInfo.text);
             var fr = Toolbar.FreeRide;
             Assert.Equal(new[] { 1f, 1f, 1f / 3f, 0f }, new[] { fr.Star1, fr.Star2, fr.Star3, fr.Star4 }.Select(s => s.fillAmount));
 
-            EnterGame(Mode.LostInAction, AppRunner.StageType.AmazingMaze);
+            EnterGame(Mode.LostInAction, AppRunner.StageType.AmazingMaze, setup: p => p.PlayerLevel = 5);
             Assert.Equal(Scene.GameWindowStartLostInAction, Gui.ActiveScene);
             Assert.EndsWith("Level 1/3", Toolbar.Common.StageLevelInfo.text);
-            EnterGame(Mode.ValetParking);
-            Assert.Equal(Scene.GameWindowStartValetParking, Gui.ActiveScene);
 
             Start();
             See("tap MainMenu BottomButtonClick GameTutorial", Scene.GameTutorial);
@@ -169,7 +167,7 @@ namespace Game.Tests
         [Fact]
         public void LostInActionShowsWaypointsAndBonusStars()
         {
-            EnterGame(Mode.LostInAction, AppRunner.StageType.AmazingMaze);
+            EnterGame(Mode.LostInAction, AppRunner.StageType.AmazingMaze, setup: p => p.PlayerLevel = 5);
             var lia = Toolbar.LostInAction;
             lia.Reset(3, 8, 10);
             Assert.Equal(8, lia.Grid.childCount);

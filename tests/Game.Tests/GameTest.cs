@@ -39,8 +39,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Enters a run as the windows start one: an owned car with fuel, the runner's mode, stage and
-        /// level, then the game scene.
+        /// Enters a run as a player does, with the car owned (fuel 10 of 10): the garage, Cars, the car, Drive,
+        /// the mode, the stage and the level. Setup hand-makes the rest of the profile (e.g. the level a mode needs).
         /// </summary>
         protected static void EnterGame(AppRunner.GameModeType mode, AppRunner.StageType stage = AppRunner.StageType.SimpleParking, int level = 1, byte car = 0,
             bool online = true, Action<ProfilePlayer> setup = null)
@@ -52,12 +52,29 @@ namespace Game.Tests
             player.TutorialDone = true;
             player.UnlockedCars.Add(new ProfilePlayerCar(car) { CurrentFuel = 10, MaxFuel = 10, MaxDamage = 10 });
             setup?.Invoke(player);
-            var runner = Managers.Runner;
-            (runner.Car, runner.GameMode, runner.Stage, runner.Level) = (car, mode, stage, level);
-            runner.UpdateCarInfo(player);
-            Menu.Toolbar.DisableToolbar();
-            Application.LoadLevel(AppRunner.GameSceneName);
-            Engine.Wait(2);
+            ChooseCar((AppRunner.CarType)car);
+            OpenLevels(mode, stage);
+            Do("tap LevelPicker TileSelect Level_" + level);
+        }
+
+        /// <summary>From the main menu: the garage, its Cars button and the car's tile; returns the garage showing that car.</summary>
+        protected static string ChooseCar(AppRunner.CarType car)
+        {
+            Do("tap MainMenu BottomButtonClick Garage");
+            Do("tap Garage BottomButtonClick CarPicker");
+            return Do("tap CarPicker TileSelect " + car);
+        }
+
+        /// <summary>
+        /// From the garage showing an owned car: Drive (past the mechanic's reminder), the mode and the stage;
+        /// returns the level picker.
+        /// </summary>
+        protected static string OpenLevels(AppRunner.GameModeType mode, AppRunner.StageType stage)
+        {
+            Do("tap Garage BottomButtonClick GameModePicker");
+            if (Menu.Garage.GarageMechanicReminder.IsVisible) Do("tap Garage BtnRefuelRepairCancel");
+            Managers.Runner.Stage = stage;
+            return Do("tap GameModePicker GameMode" + new[] { "Ta", "Fr", "Lia" }[(int)mode] + " x");
         }
 
         /// <summary>One input line as the host takes it; returns what the screen shows.</summary>
