@@ -42,6 +42,7 @@ namespace Host
             }
 
             SetTile<CarTile>(menu.CarPicker, menu.CarPicker.PrefabTile);
+            SetTile<StageTile>(menu.StagePicker, menu.StagePicker.PrefabTile);
 
             var modes = menu.GameModePicker;
             modes.DisabledColor = new Color(0.4f, 0.4f, 0.4f);

@@ -31,6 +31,7 @@ namespace Management
         public UserInterface.GarageHelper Garage;
         public UserInterface.CarPickerHelper CarPicker;
         public UserInterface.GameModeHelper GameModePicker;
+        public UserInterface.StagePickerHelper StagePicker;
         public UserInterface.LevelPickerHelper LevelPicker;
         public UserInterface.MechanicHelper Mechanic;
         public UserInterface.OptionsHelper Options;
@@ -175,6 +176,8 @@ namespace Management
                     back = SceneType.GameModePicker;
                     break;
                 case SceneType.StageLevels:
+                    back = SceneType.StagePicker;
+                    break;
                 case SceneType.Store:
                     back = BackToScene;
                     break;
@@ -230,8 +233,8 @@ namespace Management
 
             SwitchingScenes = true;
             ActiveScene = to;
-            // The level list and the store return to the scene that led to them.
-            if (to == SceneType.LevelUp || to == SceneType.StageLevels || (IsStoreScene(to) && !IsStoreScene(from)))
+            // The level-up window and the store return to the scene that led to them.
+            if (to == SceneType.LevelUp || (IsStoreScene(to) && !IsStoreScene(from)))
             {
                 BackToScene = from;
             }
@@ -277,8 +280,8 @@ namespace Management
         }
 
         /// <summary>
-        /// The window of a menu scene. The stage picker and the car upgrades have no window of
-        /// their own: they use the level picker (for Runner's stage) and the mechanic.
+        /// The window of a menu scene. The car upgrades have no window of their own: they use the
+        /// mechanic.
         /// </summary>
         private UserInterface.UserInterfaceHelper Window(SceneType scene)
         {
@@ -297,6 +300,7 @@ namespace Management
                 case SceneType.GameModePicker:
                     return GameModePicker;
                 case SceneType.StagePicker:
+                    return StagePicker;
                 case SceneType.StageLevels:
                     return LevelPicker;
                 case SceneType.CarMechanic:

@@ -218,7 +218,15 @@ namespace Management
         /// </summary>
         public Stages.StageSerializable LoadLevelXml()
         {
-            var name = "stage" + ((int)Stage + 1);
+            return LoadLevelXml(Stage);
+        }
+
+        /// <summary>
+        /// Loads a stage's data.
+        /// </summary>
+        public Stages.StageSerializable LoadLevelXml(StageType stage)
+        {
+            var name = "stage" + ((int)stage + 1);
             return Serializer.LoadFromText<Stages.StageSerializable>(
                 ((TextAsset)Resources.Load(name, typeof(TextAsset))).text, Serializer.EncryptionType.None);
         }

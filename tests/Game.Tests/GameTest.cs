@@ -73,8 +73,8 @@ namespace Game.Tests
         {
             Do("tap Garage BottomButtonClick GameModePicker");
             if (Menu.Garage.GarageMechanicReminder.IsVisible) Do("tap Garage BtnRefuelRepairCancel");
-            Managers.Runner.Stage = stage;
-            return Do("tap GameModePicker GameMode" + new[] { "Ta", "Fr", "Lia" }[(int)mode] + " x");
+            Do("tap GameModePicker GameMode" + new[] { "Ta", "Fr", "Lia" }[(int)mode] + " x");
+            return Do("tap StagePicker TileSelect " + stage);
         }
 
         /// <summary>One input line as the host takes it; returns what the screen shows.</summary>
