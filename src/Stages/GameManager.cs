@@ -259,7 +259,11 @@ namespace Stages
         private void WinFinish_BtnSkipLevel()
         {
             var runner = Managers.Runner;
-            Managers.Profiles.Player.GetLevel((byte)runner.GameMode, (byte)runner.Stage, runner.Car, runner.Level + 1);
+            if (runner.Level < _levels)
+            {
+                Managers.Profiles.Player.GetLevel((byte)runner.GameMode, (byte)runner.Stage, runner.Car, runner.Level + 1);
+            }
+
             Restart(runner.Level + 1);
         }
 
@@ -361,11 +365,12 @@ namespace Stages
         }
 
         /// <summary>
-        /// A paid flashback: winds the run back and drives on.
+        /// A paid flashback: winds the run back and drives on, as the same attempt.
         /// </summary>
         private void Flashback()
         {
             Crashed = false;
+            FindLevel().Attempt--;
             _time = Math.Max(0f, _time - FlashbackSeconds);
             if (Managers.Runner.GameMode == AppRunner.GameModeType.TimeAttack)
             {
@@ -399,7 +404,8 @@ namespace Stages
                 CarType = runner.Car,
                 LevelNumber = runner.Level,
                 LastLevel = runner.GameMode != AppRunner.GameModeType.ValetParking && runner.Level >= _levels,
-                BestTimeNew = _time
+                BestTimeNew = _time,
+                WorldsRecordOld = runner.GameMode == AppRunner.GameModeType.TimeAttack ? WorldRecord() : 0f
             };
 
             info.ParkAction = Parked
@@ -425,7 +431,6 @@ namespace Stages
                         case AppRunner.GameModeType.TimeAttack:
                             points = _time <= _times.First ? 3 : _time <= _times.Second ? 2 : 1;
                             info.ProgressNew = Math.Max(info.ProgressOld, points);
-                            info.WorldsRecordOld = WorldRecord();
                             info.WorldsBestTime = runner.Stage != AppRunner.StageType.Tutorial && info.WorldsRecordOld > 0f && _time < info.WorldsRecordOld;
                             if (level.BestTime == 0f || _time < level.BestTime)
                             {

@@ -97,6 +97,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FailureShowsTheRecordAFlashbackKeepsTheFirstTryAndSkipStaysInTheStage()
+        {
+            EnterGame(GameModeType.TimeAttack, StageType.Supermarket, 3);
+            Drive("crash");
+            Assert.Equal(Gui.Toolbar.TimeAttack.WorldTime.text, Finish.Times.WorldRecord.text);
+            Do("tap WindowFinish BtnFlashback b");
+            Do("park");
+            Do("tap WindowFinish BtnWorldRecordOk");
+            Do("wait 8");
+            Assert.Equal("10", Finish.SuccessPanels.ExpFirstTry.Amount.text);
+
+            Do("tap WindowFinish BtnRetry b");
+            Drive("crash");
+            Do("tap WindowFinish BtnSkipLevel b");
+            Assert.Equal(1, Managers.Runner.Level);
+            Assert.DoesNotContain(Player.Levels, l => l.LevelNumber == 4);
+        }
+
+        [Fact]
         public void ShortOfCoinsTheStoreOpensAndTheFlashbackTimerRunsOut()
         {
             EnterGame(GameModeType.TimeAttack, StageType.SimpleParking, online: false);
