@@ -67,13 +67,24 @@ namespace Host
                 case "park":
                 case "crash":
                 case "slow":
+                case "waypoint":
+                case "bonus":
+                case "penalty":
+                case "powerup":
+                case "drive":
                     var manager = (Stages.GameManager)UnityEngine.Object.FindObjectOfType(typeof(Stages.GameManager));
                     if (manager == null)
                     {
                         throw new InvalidOperationException("no game is running");
                     }
 
-                    manager.SendMessage(words[0] == "park" ? "OnParked" : words[0] == "crash" ? "OnCrashed" : "OnTooSlow");
+                    var message = words[0] switch
+                    {
+                        "park" => "OnParked", "crash" => "OnCrashed", "slow" => "OnTooSlow", "waypoint" => "OnWaypoint",
+                        "bonus" => "OnBonusStar", "penalty" => "OnTimePenalty", "powerup" => "OnUnlimitedTime", _ => "OnDriven"
+                    };
+                    manager.SendMessage(message, words.Length == 1 ? null
+                        : words[0] == "penalty" ? (object)int.Parse(words[1]) : float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                     break;
                 default:
                     throw new InvalidOperationException("unknown input: " + words[0]);

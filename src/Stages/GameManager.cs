@@ -13,7 +13,8 @@ namespace Stages
     /// The game scene's controller: prepares the level of the runner's stage, times the run, ends
     /// it as parked, crashed or too slow, fills the run result and opens the finish window. The
     /// windows reach it by the WinStart_* and WinFinish_* messages; the car's triggers and
-    /// collisions by OnParked, OnCrashed and OnTooSlow.
+    /// collisions by OnParked, OnCrashed and OnTooSlow, the level's by OnWaypoint, OnBonusStar,
+    /// OnTimePenalty, OnUnlimitedTime and OnDriven.
     /// </summary>
     public class GameManager : BaseBehaviour
     {
@@ -27,6 +28,9 @@ namespace Stages
         private SerialTime _times;
         private int _levels;
         private float _time;
+        private float _distance;
+        private int _waypoints;
+        private int _bonusStars;
         private bool _running;
         private bool _paused;
 
@@ -135,7 +139,8 @@ namespace Stages
 
             Parked = Crashed = TooSlow = false;
             _running = false;
-            _time = 0f;
+            _time = _distance = 0f;
+            _waypoints = _bonusStars = 0;
             PauseGame(false);
 
             var toolbar = _gui.Toolbar;
@@ -153,7 +158,9 @@ namespace Stages
                     break;
                 case AppRunner.GameModeType.LostInAction:
                     toolbar.Common.Refresh(runner.Level, _levels);
-                    toolbar.LostInAction.Reset(1, 0, 1);
+                    var maze = _stage.Maze[runner.Level - 1];
+                    // The reward shown is the progress point a lost-in-action park pays (Finish).
+                    toolbar.LostInAction.Reset(1, maze.BonusStars, maze.Waypoints);
                     break;
             }
 
@@ -353,6 +360,47 @@ namespace Stages
             }
         }
 
+        /// <summary>
+        /// Lost in action: the car reached a waypoint of the maze.
+        /// </summary>
+        public void OnWaypoint()
+        {
+            _gui.Toolbar.LostInAction.RefreshProgress(++_waypoints);
+        }
+
+        /// <summary>
+        /// Lost in action: the car took a bonus star; a park pays it with the extra stars.
+        /// </summary>
+        public void OnBonusStar()
+        {
+            _gui.Toolbar.LostInAction.RefreshBonus(++_bonusStars);
+        }
+
+        /// <summary>
+        /// Time attack: seconds added to the run's time.
+        /// </summary>
+        public void OnTimePenalty(int seconds)
+        {
+            _time += seconds;
+            _gui.Toolbar.AnimateToolbarFloatText(ToolbarHelper.ToolbarFloatType.TimePenalty, seconds);
+        }
+
+        /// <summary>
+        /// Time attack: the unlimited-time power-up lets the run go on past the last goal time.
+        /// </summary>
+        public void OnUnlimitedTime()
+        {
+            _gui.Toolbar.TimeAttack.UnlimitedTimePowerUp = true;
+        }
+
+        /// <summary>
+        /// The car drove that many meters.
+        /// </summary>
+        public void OnDriven(float meters)
+        {
+            _distance += meters;
+        }
+
         private bool EndRun()
         {
             if (!_running || Parked || Crashed || TooSlow)
@@ -371,6 +419,8 @@ namespace Stages
         {
             Crashed = false;
             FindLevel().Attempt--;
+            // The crash's finish has passed on the distance driven so far.
+            _distance = 0f;
             _time = Math.Max(0f, _time - FlashbackSeconds);
             if (Managers.Runner.GameMode == AppRunner.GameModeType.TimeAttack)
             {
@@ -388,10 +438,10 @@ namespace Stages
         /// Records the run in the level's profile entry and opens the finish window with the result.
         /// Progress points: time attack 3/2/1 for the gold/silver/bronze reference time (SerialTime
         /// First/Second/Third), free ride 3 per park (one of 5 stars, 15 at most), lost in action 1.
-        /// Rewards: new progress points pay stars (the car's Multiplier adds the extras), experience
-        /// is points x ExperienceMultiplier x RewardsMultipler, plus ExperienceMultiplier for a first
-        /// try and per level of a completed stage; a new best time pays WorldsBestCoins and
-        /// WorldsBestExperience; valet parking pays the paycheck and the streak bonus in coins.
+        /// Rewards: new progress points pay stars (the car's Multiplier and the bonus stars taken add
+        /// the extras), experience is points x ExperienceMultiplier x RewardsMultipler, plus
+        /// ExperienceMultiplier for a first try and per level of a completed stage; a new best time
+        /// pays WorldsBestCoins and WorldsBestExperience; valet parking pays the paycheck and the streak bonus in coins.
         /// </summary>
         private void Finish()
         {
@@ -405,7 +455,8 @@ namespace Stages
                 LevelNumber = runner.Level,
                 LastLevel = runner.GameMode != AppRunner.GameModeType.ValetParking && runner.Level >= _levels,
                 BestTimeNew = _time,
-                WorldsRecordOld = runner.GameMode == AppRunner.GameModeType.TimeAttack ? WorldRecord() : 0f
+                WorldsRecordOld = runner.GameMode == AppRunner.GameModeType.TimeAttack ? WorldRecord() : 0f,
+                LevelDistance = _distance
             };
 
             info.ParkAction = Parked
@@ -462,7 +513,7 @@ namespace Stages
                     : info.ProgressNew - info.ProgressOld;
                 reward.StarsLevel = gained;
                 var multiplier = AppRunner.CarInfo.Settings == null ? 1f : AppRunner.CarInfo.Settings.Multiplier;
-                reward.StarsExtras = multiplier > 1f ? Mathf.RoundToInt(gained * (multiplier - 1f)) : 0;
+                reward.StarsExtras = (multiplier > 1f ? Mathf.RoundToInt(gained * (multiplier - 1f)) : 0) + _bonusStars;
                 reward.ExpLevel = Mathf.RoundToInt(Math.Max(1, points) * economy.ExperienceMultiplier * economy.RewardsMultipler);
                 reward.ExpFirstTry = info.Attempt == 1 ? economy.ExperienceMultiplier : 0;
                 reward.ExpExtras = info.ParkAction == GameRunInfo.ParkActionType.StageCompleted ? _levels * economy.ExperienceMultiplier : 0;

@@ -50,7 +50,8 @@ namespace Stages
     }
 
     /// <summary>
-    /// A lost-in-action maze of SizeX by SizeY cells.
+    /// A lost-in-action maze of SizeX by SizeY cells, with its waypoints to reach and bonus stars
+    /// to take.
     /// </summary>
     [System.Serializable]
     public class SerialMaze
@@ -60,5 +61,11 @@ namespace Stages
 
         [XmlAttribute("y")]
         public int SizeY;
+
+        [XmlAttribute("w")]
+        public int Waypoints;
+
+        [XmlAttribute("b")]
+        public int BonusStars;
     }
 }

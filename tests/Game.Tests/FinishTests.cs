@@ -53,6 +53,50 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BonusStarTakenIsPaidWithTheExtraStars()
+        {
+            EnterGame(GameModeType.LostInAction, StageType.AmazingMaze);
+            Do("tap WindowStartLia BtnStart");
+            Do("bonus");
+            Do("park");
+            Do("wait 8");
+            Assert.Equal(("1", "2"), (Finish.SuccessPanels.RewardExtras.Amount.text, Finish.SuccessPanels.RewardTotal.Amount.text));
+            Assert.Equal(2, Player.OwnedStars);
+        }
+
+        [Fact]
+        public void TimePenaltyShowsItsFloatAndLengthensTheTime()
+        {
+            EnterGame(GameModeType.TimeAttack, StageType.SimpleParking);
+            Do("tap WindowStartTa BtnStart");
+            var time = (float)System.TimeSpan.ParseExact(Gui.Toolbar.TimeAttack.Time.text, @"mm\:ss\.ff", null).TotalSeconds;
+            Do("penalty 5");
+            Assert.Equal("[time] +00:05.00", Gui.Toolbar.Floats.TimePenalty.Value.text);
+            Do("park");
+            Assert.Equal(Base.BaseBehaviour.FormatTime(time + 1.5f + 5), Finish.WorldRecordLabel.text);
+        }
+
+        [Fact]
+        public void DistanceDrivenReachesTheGarageAndProfileOnceOverAFlashback()
+        {
+            EnterGame(GameModeType.TimeAttack, StageType.SimpleParking);
+            Do("tap WindowStartTa BtnStart");
+            Do("drive 100");
+            Do("crash");
+            Do("wait 8");
+            Do("tap WindowFinish BtnFlashback b");
+            Do("drive 20");
+            Do("park");
+            Do("tap WindowFinish BtnWorldRecordOk");
+            Do("wait 8");
+            Do("tap WindowFinish BtnFinish b");
+            Assert.Equal("0.12 KM", Menu.Garage.Statistics.Distance.text);
+            Do("back");
+            Do("tap MainMenu BottomButtonClick Profile");
+            Assert.Equal("0.07 MI\n0.12 KM", Menu.Profile.DistanceDriven.text);
+        }
+
+        [Fact]
         public void FailedRunOffersFlashbackAndSkipForCoins()
         {
             EnterGame(GameModeType.TimeAttack, StageType.SimpleParking, online: false);

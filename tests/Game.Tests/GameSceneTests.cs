@@ -181,6 +181,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WaypointsReachedFillTheMazeProgress()
+        {
+            EnterGame(Mode.LostInAction, AppRunner.StageType.AmazingMaze, 2);
+            var lia = Toolbar.LostInAction;
+            Assert.Equal(("0/4", "1 +", 3), (lia.Progress.text, lia.Reward.text, lia.Grid.childCount));
+            Do("tap WindowStartLia BtnStart");
+            Do("waypoint");
+            Do("waypoint");
+            Assert.Equal("2/4", lia.Progress.text);
+        }
+
+        [Fact]
+        public void UnlimitedTimePowerUpDrivesOnPastTheLastGoal()
+        {
+            EnterGame(Mode.TimeAttack);
+            Do("tap WindowStartTa BtnStart");
+            Do("powerup");
+            Do("wait 45");
+            Assert.Equal(Scene.GameControls, Gui.ActiveScene);
+            Assert.True(Toolbar.TimeAttack.UnlimitedTimeIcon.enabled);
+            Assert.Equal("trophy_bronze", Toolbar.TimeAttack.TrophyIcon.spriteName);
+        }
+
+        [Fact]
         public void UnlimitedFuelTimerCountsDownOutsideThePause()
         {
             EnterGame(Mode.TimeAttack, setup: p => p.UnlockedFeatures.UnlimitedFuelRepairSeconds = 10);
