@@ -441,7 +441,8 @@ namespace Stages
         /// Rewards: new progress points pay stars (the car's Multiplier and the bonus stars taken add
         /// the extras), experience is points x ExperienceMultiplier x RewardsMultipler, plus
         /// ExperienceMultiplier for a first try and per level of a completed stage; a new best time
-        /// pays WorldsBestCoins and WorldsBestExperience; valet parking pays the paycheck and the streak bonus in coins.
+        /// pays WorldsBestCoins and WorldsBestExperience; valet parking pays the paycheck and the
+        /// streak bonus in coins.
         /// </summary>
         private void Finish()
         {
