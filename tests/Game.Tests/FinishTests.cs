@@ -86,8 +86,8 @@ namespace Game.Tests
             Do("wait 8");
             Do("tap WindowFinish BtnFlashback b");
             Do("drive 20");
+            Do("wait 20");
             Do("park");
-            Do("tap WindowFinish BtnWorldRecordOk");
             Do("wait 8");
             Do("tap WindowFinish BtnFinish b");
             Assert.Equal("0.12 KM", Menu.Garage.Statistics.Distance.text);
@@ -146,17 +146,16 @@ namespace Game.Tests
             EnterGame(GameModeType.TimeAttack, StageType.Supermarket, 3);
             Drive("crash");
             Assert.Equal(Gui.Toolbar.TimeAttack.WorldTime.text, Finish.Times.WorldRecord.text);
-            Do("tap WindowFinish BtnFlashback b");
-            Do("park");
-            Do("tap WindowFinish BtnWorldRecordOk");
-            Do("wait 8");
-            Assert.Equal("10", Finish.SuccessPanels.ExpFirstTry.Amount.text);
-
-            Do("tap WindowFinish BtnRetry b");
-            Drive("crash");
             Do("tap WindowFinish BtnSkipLevel b");
             Assert.Equal(1, Managers.Runner.Level);
             Assert.DoesNotContain(Player.Levels, l => l.LevelNumber == 4);
+
+            Drive("crash");
+            Do("tap WindowFinish BtnFlashback b");
+            Do("wait 25");
+            Do("park");
+            Do("wait 8");
+            Assert.Equal("10", Finish.SuccessPanels.ExpFirstTry.Amount.text);
         }
 
         [Fact]
