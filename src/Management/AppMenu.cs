@@ -12,7 +12,8 @@ namespace Management
     public class AppMenu : AppBaseMenu
     {
         /// <summary>
-        /// News text downloaded at start; empty hides the news block.
+        /// The news block's text; empty hides the block. Nothing in this part of the program sets
+        /// it: the download that would is not here.
         /// </summary>
         public static string News;
 
@@ -95,11 +96,7 @@ namespace Management
             }
 
             var player = Managers.Profiles.Player;
-            var ads = AppAdvertisement.GetInstance();
-            if (ads != null)
-            {
-                ads.Initialize(Managers.Runner.Config.Settings.Advertising, player.SessionNr);
-            }
+            AppAdvertisement.GetInstance().Initialize(Managers.Runner.Config.Settings.Advertising, player.SessionNr);
 
             AppFacebooks.Init();
 

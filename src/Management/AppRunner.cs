@@ -214,8 +214,8 @@ namespace Management
         {
             CarInfo.Type = Car;
             CarInfo.Owned = player.UnlockedCars.FirstOrDefault(c => c.Type == Car);
-            CarInfo.Config = Config.Cars == null ? null : Config.Cars.FirstOrDefault(c => c.Type == Car);
-            CarInfo.Settings = Config.Settings.Cars.FirstOrDefault(c => c.Type == Car) ?? new SettingsCars { Type = Car };
+            CarInfo.Config = Config.Cars.FirstOrDefault(c => c.Type == Car);
+            CarInfo.Settings = Config.Settings.Cars.FirstOrDefault(c => c.Type == Car);
 
             if (CarInfoChanged != null)
             {
@@ -253,21 +253,11 @@ namespace Management
         public static void Achieve(IEnumerable<AchievementsTypes> types)
         {
             var managers = UserInterfaceHelper.Managers;
-            if (_instance == null || managers == null || managers.Profiles == null || managers.Profiles.Player == null ||
-                GameConfig.Achievements == null)
-            {
-                return;
-            }
-
             var player = managers.Profiles.Player;
             var reached = new List<ToolbarAchievementWrapper>();
             foreach (var type in types.Distinct())
             {
-                var config = GameConfig.Achievements.FirstOrDefault(a => a.Id == (int)type);
-                if (config == null)
-                {
-                    continue;
-                }
+                var config = GameConfig.Achievements.First(a => a.Id == (int)type);
 
                 var value = AchievementValue(type, player);
                 for (var tier = 0; tier < config.Progress.Length && value >= config.Progress[tier]; tier++)
@@ -293,11 +283,8 @@ namespace Management
             }
 
             managers.Profiles.Save(true, false);
-            var toolbar = FindObjectOfType(typeof(ToolbarHelper)) as ToolbarHelper;
-            if (toolbar != null)
-            {
-                toolbar.AchievementsCompleted(reached);
-            }
+            var toolbar = (ToolbarHelper)FindObjectOfType(typeof(ToolbarHelper));
+            toolbar.AchievementsCompleted(reached);
         }
 
         /// <summary>
@@ -400,7 +387,7 @@ namespace Management
             }
 
             var rating = managers.AppMenu != null ? managers.AppMenu.Rating : managers.AppGameGui.Rating;
-            if (rating == null || rating.IsVisible)
+            if (rating.IsVisible)
             {
                 return;
             }

@@ -46,7 +46,7 @@ namespace Stages
         /// <summary>
         /// A practice run: unlimited flashbacks, no skipping.
         /// </summary>
-        public bool PracticeMode { get; set; }
+        public bool PracticeMode { get; private set; }
 
         public bool EnvironmentHighQuality { get; private set; }
 
@@ -60,11 +60,7 @@ namespace Stages
             _gui = FindObjectOfType(typeof(AppGameGui)) as AppGameGui;
             _gui.GameManager = this;
 
-            var ads = AppAdvertisement.GetInstance();
-            if (ads != null)
-            {
-                ads.Initialize(Managers.Runner.Config.Settings.Advertising, Managers.Profiles.Player.SessionNr);
-            }
+            AppAdvertisement.GetInstance().Initialize(Managers.Runner.Config.Settings.Advertising, Managers.Profiles.Player.SessionNr);
 
             AppFacebooks.Init();
             SetEnvironmentQuality(Managers.Profiles.Options.Graphics.HighQualityEnv);
@@ -513,7 +509,7 @@ namespace Stages
                     ? info.ProgressNew / 3 - info.ProgressOld / 3
                     : info.ProgressNew - info.ProgressOld;
                 reward.StarsLevel = gained;
-                var multiplier = AppRunner.CarInfo.Settings == null ? 1f : AppRunner.CarInfo.Settings.Multiplier;
+                var multiplier = AppRunner.CarInfo.Settings.Multiplier;
                 reward.StarsExtras = (multiplier > 1f ? Mathf.RoundToInt(gained * (multiplier - 1f)) : 0) + _bonusStars;
                 reward.ExpLevel = Mathf.RoundToInt(Math.Max(1, points) * economy.ExperienceMultiplier * economy.RewardsMultipler);
                 reward.ExpFirstTry = info.Attempt == 1 ? economy.ExperienceMultiplier : 0;
