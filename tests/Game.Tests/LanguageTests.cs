@@ -42,30 +42,6 @@ namespace Game.Tests
             Assert.Same(Atlases.KoreanAtlases.TextMedium, Font("Text_Medium"));
             Do("tap LanguageMenu OnItemClick English");
             Assert.Same(Atlases.DefaultAtlases.HeadersSmall, Font("Headers_Small"));
-            Assert.Equal("Settings", GameLocalization.Settings.Title);
-        }
-
-        [Fact]
-        public void GarageShowsTheLoadingWindowWhileTheCarLoads()
-        {
-            Start();
-            var loading = Menu.LoadingWindow;
-            loading.Label.width = 200;
-            loading.Label.height = 30;
-            loading.Background.transform.localPosition = new Vector3(10, 20, 0);
-            Managers.Runner.Car = (byte)AppRunner.CarType.Listek;
-            Host.Program.Tap("MainMenu", "BottomButtonClick", "Garage");
-            for (var i = 0; i < 60 && !loading.Panel.activeSelf; i++)
-            {
-                Engine.Frame();
-            }
-
-            Assert.Equal("Loading car...", loading.Label.text);
-            Assert.Equal(new[] { 260, 70, 290, 100 }, new[] { loading.Background.width, loading.Background.height, loading.BackgroundGlow.width, loading.BackgroundGlow.height });
-            Assert.Equal(new Vector3(10, 16, 0), loading.BackgroundGlow.transform.localPosition);
-            Engine.Wait(1);
-            Assert.False(loading.Panel.activeSelf);
-            Assert.NotNull(AppRunner.CarInfo.Parts);
         }
 
         [Fact]

@@ -87,7 +87,7 @@ namespace Game.Tests
         {
             Start();
             Do("tap MainMenu BottomButtonClick GameTutorial");
-            Do("tap GameManager WinStart_BtnStart");
+            Do("tap Tutorial BtnStart");
             Do("pause");
             Assert.Contains("Options: Settings", Do("tap Pause BtnSettings"));
             Tap("OptionHighEnvQuality", "OptionInvertLayout", "OptionTilt", "OptionMuteSound");

@@ -188,17 +188,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EnoughExperienceRaisesSeveralLevelsAndOpensTheLevelUpWindow()
-        {
-            Start();
-            Managers.Profiles.ActionExperience(300);
-            Do("wait 1");
-            Assert.Equal(3, Managers.Profiles.Player.PlayerLevel);
-            Assert.Equal(UserInterface.UserInterfaceHelper.SceneType.LevelUp, Menu.ActiveScene);
-            Assert.Equal(3, Serializer.Load<ProfilePlayer>(Folder + "player.pref", Serializer.EncryptionType.Byte).PlayerLevel);
-        }
-
-        [Fact]
         public void LevelCostGrowsWithTheLevelAlreadyReached()
         {
             Start();

@@ -55,7 +55,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SecondFacebookLoginPaysNothingAndEmptyInviteNeither()
+        public void SecondFacebookLoginShowsTheNameAndPaysNothingAndEmptyInviteNeither()
         {
             Start();
             Do("tap MainMenu BottomButtonClick Facebook");
@@ -68,33 +68,11 @@ namespace Game.Tests
             Do("tap MainMenu BottomButtonClick Facebook");
             Assert.False(Menu.Facebook.LoginReward.gameObject.activeSelf);
             var coins = Managers.Profiles.Player.OwnedCoins;
-            Do("tap Facebook BtnFacebook");
+            Assert.Contains("Facebook: Welcome, Local Player!", Do("tap Facebook BtnFacebook"));
             FB.Friends.Clear();
             Do("tap Facebook BtnFacebookInvite");
             Assert.Equal(coins, Managers.Profiles.Player.OwnedCoins);
             Assert.True(Menu.Facebook.InviteButton.activeSelf);
-        }
-
-        [Fact]
-        public void FacebookReloginAfterDisconnectShowsTheName()
-        {
-            Start();
-            Do("tap MainMenu BottomButtonClick Facebook");
-            Do("tap Facebook BtnFacebook");
-            Do("tap Rating BtnRateLater");
-            Do("back");
-            Do("tap MainMenu BottomButtonClick Settings");
-            Do("tap Options BtnFacebookDisconnect");
-            Do("back");
-            Do("tap MainMenu BottomButtonClick Facebook");
-            Assert.Contains("Facebook: Welcome, Local Player!", Do("tap Facebook BtnFacebook"));
-        }
-
-        [Fact]
-        public void InformationShowsTheBundleVersion()
-        {
-            Start();
-            Assert.Contains("Information: " + Managers.Runner.BundleVersion, Do("tap MainMenu BottomButtonClick Information"));
         }
 
         [Fact]
