@@ -1,5 +1,3 @@
-using System.Collections;
-using System.Collections.Generic;
 using Management;
 using UnityEngine;
 
@@ -9,49 +7,13 @@ namespace UserInterface
     /// Stage picker between the game modes and the level picker; rebuilds one tile per stage the
     /// current mode plays each time it is shown.
     /// </summary>
-    public class StagePickerHelper : UserInterfaceHelper
+    public class StagePickerHelper : TilePickerHelper
     {
-        public UITable Table;
-        public GameObject PrefabTile;
-
-        private readonly List<StageTile> _tiles = new List<StageTile>();
-
-        #region Mono
-
-        private void Start()
-        {
-            InterfaceObject.SetActive(false);
-            PrefabTile.SetActive(false);
-        }
-
-        #endregion
-
-        #region Public
-
-        public override IEnumerator Show(bool visible)
-        {
-            if (visible)
-            {
-                DrawTiles();
-            }
-
-            yield return StartCoroutine(base.Show(visible));
-            Table.Reposition();
-        }
-
-        #endregion
-
         #region Protected
 
-        private void DrawTiles()
+        protected override void DrawTiles()
         {
-            foreach (var tile in _tiles)
-                Destroy(tile.gameObject);
-            _tiles.Clear();
-
             var runner = Managers.Runner;
-            // The prefab is enabled only while cloning so the copies start active.
-            PrefabTile.SetActive(true);
             foreach (var config in runner.Config.Stages)
             {
                 // The tutorial is played from the main menu only; lost in action plays only stages
@@ -62,20 +24,12 @@ namespace UserInterface
                     continue;
                 }
 
-                var newTile = Instantiate(PrefabTile) as GameObject;
-                newTile.transform.parent = Table.transform;
-                newTile.name = config.Type.ToString();
-                newTile.transform.localPosition = Vector3.zero;
-                newTile.transform.localScale = Vector3.one;
-                var stageTile = newTile.GetComponent<StageTile>();
+                var stageTile = NewTile<StageTile>(config.Type.ToString());
                 stageTile.Stage = config.Type;
                 stageTile.StageName.text = GameLocalization.Game.Stages.GetStageName(config.Type);
                 stageTile.Completed.SetActive(Managers.Profiles.Player.CompletedStages.Exists(
                     s => s.StageType == (byte)config.Type && s.GameMode == (byte)runner.GameMode));
-                _tiles.Add(stageTile);
             }
-
-            PrefabTile.SetActive(false);
         }
 
         #endregion
