@@ -155,8 +155,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The active window, the text of the visible labels of every window that shows, and what
-        /// the stand-ins showed since (ads, pages, the quit).
+        /// The active window, the text of the visible labels of every window and popup that shows, and
+        /// what the stand-ins showed since (ads, pages, the quit).
         /// </summary>
         public static string Screen()
         {
@@ -164,7 +164,10 @@ namespace Host
             var menu = UserInterfaceHelper.Managers?.Menu;
             var scene = menu is AppMenu appMenu ? appMenu.ActiveScene : menu is AppGameGui gui ? gui.ActiveScene : UserInterfaceHelper.SceneType.None;
             text.AppendLine("[" + Application.loadedLevelName + "] " + scene);
-            foreach (var window in UnityEngine.Object.FindObjectsOfType(typeof(UserInterfaceHelper)).Cast<UserInterfaceHelper>().Where(w => w.IsVisible))
+            // A popup that sits beside a hidden window's panel (the finish window's record) shows on its own.
+            foreach (var window in UnityEngine.Object.FindObjectsOfType(typeof(UserInterfaceHelper)).Cast<UserInterfaceHelper>()
+                         .SelectMany(w => w.IsVisible ? new[] { w.transform } : w.transform.Cast<Transform>()
+                             .Where(c => c.gameObject != w.InterfaceObject && c.gameObject.activeInHierarchy && c.GetComponent<UserInterfaceHelper>() == null)))
             {
                 var labels = window.GetComponentsInChildren<UILabel>()
                     .Where(l => l.enabled && l.gameObject.activeInHierarchy && !string.IsNullOrEmpty(l.text))

@@ -41,6 +41,13 @@ namespace Host
                 button.Scene = scene;
             }
 
+            // The garage's widgets and nested windows sit in its panel, its 3D model beside it; the unlock window
+            // takes the unlock panel's place, so it sits beside that panel.
+            foreach (var window in new UserInterfaceHelper[] { garage, garage.Statistics, garage.UnlockCarPanel, garage.UnlockCarPanel.UnlockWindow, garage.GarageMechanicReminder })
+                InPanel(window);
+            Under(garage.gameObject, garage.GarageModel.transform);
+            Under(garage.UnlockCarPanel.gameObject, garage.UnlockCarPanel.UnlockWindow);
+
             SetTile<CarTile>(menu.CarPicker, menu.CarPicker.PrefabTile);
             SetTile<StageTile>(menu.StagePicker, menu.StagePicker.PrefabTile);
 
@@ -101,6 +108,7 @@ namespace Host
             Engine.FillReferences(picker.DraggablePanel.gameObject.AddComponent<UIDraggablePanel>());
             Engine.FillReferences(picker.PrefabTile.AddComponent<UserInterface.LevelTile>());
             picker.PrefabTile.AddComponent<UIButtonMessage>();
+            InPanel(picker);
         }
     }
 }

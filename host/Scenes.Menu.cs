@@ -28,6 +28,8 @@ namespace Host
             menu.Profile.InterfaceObject.AddComponent<UIPanel>();
             InPanel(menu.Profile);
             InPanel(menu.Information);
+            InPanel(menu.Mechanic);
+            InPanel(menu.StoreFreeOffers);
             var facebook = menu.Facebook;
             InPanel(facebook);
             Under(facebook.LoginButton, facebook.LoginReward);

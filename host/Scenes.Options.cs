@@ -22,6 +22,7 @@ namespace Host
             RegisterFontReferences();
             Under(options.Facebook, new GameObject("FacebookLabel").AddComponent<UILabel>());
             options.Facebook.GetComponentInChildren<UILabel>().text = "Disconnect Facebook";
+            InPanel(options);
 
             var root = options.transform.root;
             var menu = root.GetComponent<AppMenu>();

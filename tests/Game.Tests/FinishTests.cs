@@ -32,8 +32,8 @@ namespace Game.Tests
             Player.TotalStars = 49;
             var coins = Player.OwnedCoins;
             Do("tap WindowStartTa BtnStart");
-            Do("park");
-            Assert.True(Finish.WorldRecord.activeSelf);
+            var screen = Do("park");
+            Assert.Contains("  WorldRecord: " + Finish.WorldRecordLabel.text, screen);
             Do("tap WorldRecordOk OnClick");
             Do("wait 8");
             Assert.Equal(Finish.Times.WorldRecord.text, Finish.WorldRecordLabel.text);

@@ -159,6 +159,7 @@ namespace Game.Tests
             Start();
             Assert.Equal("Options does not show", Assert.Throws<InvalidOperationException>(() => Do("tap Options OptionMuteSound")).Message);
             Assert.False(Managers.Profiles.Options.Sound.MuteSound);
+            Assert.Equal("LanguageMenu does not show", Assert.Throws<InvalidOperationException>(() => Do("tap LanguageMenu OnItemClick Japanese")).Message);
             Assert.Equal("MainMenu has no BtnMissing", Assert.Throws<InvalidOperationException>(() => Do("tap MainMenu BtnMissing")).Message);
 
             Do("tap MainMenu BottomButtonClick GameTutorial");
