@@ -46,7 +46,7 @@ namespace Stages
         /// <summary>
         /// A practice run: unlimited flashbacks, no skipping.
         /// </summary>
-        public bool PracticeMode { get; private set; }
+        public bool PracticeMode { get; }
 
         public bool EnvironmentHighQuality { get; private set; }
 
