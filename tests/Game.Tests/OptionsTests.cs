@@ -57,8 +57,7 @@ namespace Game.Tests
         public void CarQualityFollowsReflections()
         {
             Start();
-            Managers.Runner.Car = (byte)AppRunner.CarType.Listek;
-            Do("tap MainMenu BottomButtonClick Garage");
+            ChooseCar(AppRunner.CarType.Listek);
             Do("back");
             Do("tap MainMenu BottomButtonClick Settings");
             Tap("OptionReflections1", "OptionHighQuality");
