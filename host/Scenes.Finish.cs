@@ -88,11 +88,13 @@ namespace Host
                 child.transform.SetParent(parent.transform, false);
         }
 
-        private static void Message(GameObject button, Component target, string functionName)
+        /// <summary>A button that sends functionName to target, as NGUI's UIButtonMessage does.</summary>
+        private static UIButtonMessage Message(GameObject button, Component target, string functionName)
         {
             var message = button.AddComponent<UIButtonMessage>();
             message.target = target.gameObject;
             message.functionName = functionName;
+            return message;
         }
     }
 }

@@ -95,9 +95,7 @@ namespace Host
         private static void SetTile<T>(UserInterfaceHelper picker, GameObject prefab) where T : Component
         {
             Engine.FillReferences(prefab.AddComponent<T>());
-            var button = prefab.AddComponent<UIButtonMessage>();
-            button.target = picker.gameObject;
-            button.functionName = "TileSelect";
+            Message(prefab, picker, "TileSelect");
             InPanel(picker);
         }
 

@@ -44,9 +44,7 @@ namespace Host
             var icon = valet.Icon.gameObject;
             icon.name = "ValetParkingIcon";
             valet.IconSound = icon.AddComponent<UIPlaySound>();
-            valet.IconMessage = icon.AddComponent<UIButtonMessage>();
-            valet.IconMessage.target = valet.Panel;
-            valet.IconMessage.functionName = "OnClick";
+            valet.IconMessage = Message(icon, valet.Panel.transform, "OnClick");
             var open = valet.Panel.AddComponent<Base.BottomButton>();
             open.Target = menu.MainMenu.gameObject;
             open.Scene = UserInterfaceHelper.SceneType.ValetParking;
