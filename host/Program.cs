@@ -115,11 +115,14 @@ namespace Host
                 throw new InvalidOperationException(window + " has no " + handler);
             }
 
-            // A handler the scene's buttons send to this object is reached through a button that shows.
-            var buttons = Engine.Objects.SelectMany(g => g.GetComponents<UIButtonMessage>()).Where(b => b.target == target && b.functionName == handler).ToList();
-            if (buttons.Count > 0 && !buttons.Any(b => b.gameObject.activeInHierarchy))
+            // A handler the scene's buttons send to this object is reached through a button that shows and is enabled;
+            // BottomButtonClick only through a bottom button of that scene.
+            var buttons = handler == "BottomButtonClick"
+                ? Engine.Objects.SelectMany(g => g.GetComponents<Base.BottomButton>()).Where(b => b.Target == target && b.Scene.ToString() == argument).ToList<MonoBehaviour>()
+                : Messages(target, handler).ToList<MonoBehaviour>();
+            if ((buttons.Count > 0 || handler == "BottomButtonClick") && !buttons.Any(Clickable))
             {
-                throw new InvalidOperationException(handler + " does not show");
+                throw new InvalidOperationException(handler + (handler == "BottomButtonClick" ? " " + argument : "") + " does not show");
             }
 
             if (argument == null)
@@ -146,6 +149,22 @@ namespace Host
             }
 
             target.SendMessage(handler, value);
+        }
+
+        private static System.Collections.Generic.IEnumerable<UIButtonMessage> Messages(GameObject target, string functionName)
+        {
+            return Engine.Objects.SelectMany(g => g.GetComponents<UIButtonMessage>()).Where(m => m.target == target && m.functionName == functionName);
+        }
+
+        /// <summary>
+        /// A button takes a click when it shows and is enabled, not greyed out (UIImageButton, BottomButton), and,
+        /// where another button's message clicks it (the valet parking icon), when that one does.
+        /// </summary>
+        private static bool Clickable(MonoBehaviour button)
+        {
+            var feeders = Messages(button.gameObject, "OnClick").ToList();
+            return button.gameObject.activeInHierarchy && button.enabled && button.GetComponent<UIImageButton>()?.isEnabled != false
+                && (button is not Base.BottomButton bottom || bottom.IsEnabled) && (feeders.Count == 0 || feeders.Any(Clickable));
         }
 
         /// <summary>The object of that name: windows first, then the active ones.</summary>

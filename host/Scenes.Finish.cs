@@ -41,10 +41,11 @@ namespace Host
                 Under(tile.PriceHolder, tile.Price);
             }
 
-            // The popup's and the tiles' buttons send their messages to the window, as NGUI's UIButtonMessage does.
-            Message(recordOk, finish, "BtnWorldRecordOk");
-            Message(finish.FailureFlashback.Button.gameObject, finish, "BtnFlashback");
-            Message(finish.FailureSkipLevel.Button.gameObject, finish, "BtnSkipLevel");
+            // The popup's, the tiles' and the window's buttons send their messages to the window, as NGUI's UIButtonMessage does.
+            var b = finish.Buttons;
+            Messages(finish, (recordOk, "BtnWorldRecordOk"), (finish.FailureFlashback.Button.gameObject, "BtnFlashback"),
+                (finish.FailureSkipLevel.Button.gameObject, "BtnSkipLevel"), (b.Next, "BtnNext"), (b.Retry, "BtnRetry"), (b.StartAgain, "BtnStartAgain"),
+                (b.Finish, "BtnFinish"), (b.CarUpgrade, "BtnCarUpgrade"), (finish.WatchVideo, "BtnWatchVideo"), (finish.GoogleLeaderboardsPanel, "BtnGoogleLeaderboards"));
 
             Stars(finish.LevelProgressTa, 3);
             Stars(finish.LevelProgressFr, 5);
@@ -95,6 +96,13 @@ namespace Host
             message.target = target.gameObject;
             message.functionName = functionName;
             return message;
+        }
+
+        /// <summary>Buttons that each send their handler to the window.</summary>
+        private static void Messages(Component window, params (GameObject Button, string Handler)[] buttons)
+        {
+            foreach (var (button, handler) in buttons)
+                Message(button, window, handler);
         }
     }
 }

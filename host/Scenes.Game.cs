@@ -77,6 +77,7 @@ namespace Host
             var currency = toolbar.Currency;
             currency.StoreButtonGlowInterval = 10;
             Under(currency.Parent.gameObject, currency.CurrencyLabel, currency.StoreButton, currency.StoreButtonGlow.transform);
+            Message(currency.StoreButton.gameObject, toolbar, "BtnStoreClick");
             toolbar.Level.LevelProgressBar.width = 200;
             Under(toolbar.Level.LevelHolder.gameObject, toolbar.Level.LevelProgressBar, toolbar.Level.LevelValue);
             Under(toolbar.GameProgress.Parent, toolbar.GameProgress.GameProgress, toolbar.GameProgress.CarProgress);
@@ -88,6 +89,8 @@ namespace Host
         {
             Under(levelUp.InfoHolder, levelUp.Title, levelUp.Message, levelUp.Features);
             Under(levelUp.GiftHolder, levelUp.GiftsRemained, levelUp.GiftChoosen, levelUp.Gift1, levelUp.Gift2, levelUp.Gift3);
+            Messages(levelUp, (Widget<UISprite>(levelUp.InfoHolder, "GetReward").gameObject, "BtnGetRewardClick"),
+                (levelUp.Gift1.gameObject, "BtnGift1"), (levelUp.Gift2.gameObject, "BtnGift2"), (levelUp.Gift3.gameObject, "BtnGift3"));
             InPanel(levelUp);
             levelUp.GiftUnpacked = "gift_closed";
             levelUp.GiftLines = "gift_lines";

@@ -47,6 +47,8 @@ namespace Host
                 InPanel(window);
             Under(garage.gameObject, garage.GarageModel.transform);
             Under(garage.UnlockCarPanel.gameObject, garage.UnlockCarPanel.UnlockWindow);
+            foreach (var handler in new[] { "BtnRefuelRepairOk", "BtnRefuelRepairCancel" })
+                Message(Widget<UISprite>(garage.GarageMechanicReminder.InterfaceObject, handler).gameObject, garage, handler);
 
             SetTile<CarTile>(menu.CarPicker, menu.CarPicker.PrefabTile);
             SetTile<StageTile>(menu.StagePicker, menu.StagePicker.PrefabTile);

@@ -20,6 +20,17 @@ namespace Host
             Under(main.Rate, new GameObject("RateLabel").AddComponent<UILabel>());
             main.Rate.GetComponentInChildren<UILabel>().text = "Rate";
             main.AchiNew.text = "New!";
+            Messages(main, (main.Rate, "BtnRate"), (main.PlusOne, "BtnPlusOne"), (main.GoogleSignIn, "BtnGoogleSignIn"), (main.SmasherAd.gameObject, "BtnSmasherAd"));
+            // The bottom menu: a button for each window the main menu opens.
+            foreach (var scene in new[] { UserInterfaceHelper.SceneType.Garage, UserInterfaceHelper.SceneType.GameModePicker, UserInterfaceHelper.SceneType.GameTutorial,
+                         UserInterfaceHelper.SceneType.Settings, UserInterfaceHelper.SceneType.Profile, UserInterfaceHelper.SceneType.Facebook,
+                         UserInterfaceHelper.SceneType.Information, UserInterfaceHelper.SceneType.StoreFreeOffers })
+            {
+                var button = Widget<Base.BottomButton>(main.InterfaceObject, "Btn" + scene);
+                button.Target = main.gameObject;
+                button.Scene = scene;
+            }
+
             InPanel(menu.Quit);
         }
 
@@ -34,6 +45,8 @@ namespace Host
             InPanel(facebook);
             Under(facebook.LoginButton, facebook.LoginReward);
             Under(facebook.LoggedInPanel, facebook.Avatar, facebook.Name, facebook.InviteButton.transform, facebook.InviteReward);
+            Messages(facebook, (facebook.LoginButton, "BtnFacebook"), (facebook.InviteButton, "BtnFacebookInvite"));
+            Messages(menu.Profile, (menu.Profile.GoogleLeaderboards.gameObject, "BtnGoogleLeaderboards"));
 
             // The job's icon sits on the main menu; a click on it, while it takes clicks, opens the job's window.
             var valet = menu.ValetParking;
@@ -48,6 +61,19 @@ namespace Host
             var open = valet.Panel.AddComponent<Base.BottomButton>();
             open.Target = menu.MainMenu.gameObject;
             open.Scene = UserInterfaceHelper.SceneType.ValetParking;
+        }
+
+        /// <summary>The mechanic's buttons (greyed out with nothing to do) and videos (shown when one is loaded).</summary>
+        static partial void SetMechanic(MechanicHelper mechanic)
+        {
+            Messages(mechanic, (mechanic.RefuelButton.gameObject, "BtnRefuel"), (mechanic.RepairButton.gameObject, "BtnRepair"),
+                (mechanic.RefuelVideo, "BtnRefuelVideo"), (mechanic.RepairVideo, "BtnRepairVideo"));
+        }
+
+        /// <summary>The free offers, each shown when an ad is loaded.</summary>
+        static partial void SetFreeOffers(StoreFreeOffersHelper offers)
+        {
+            Messages(offers, (offers.OfferWall, "BtnOfferWall"), (offers.Video, "BtnWatchVideo"));
         }
 
         /// <summary>A window's widgets sit in its panel.</summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using Management;
 using UnityEngine;
 using UserInterface;
@@ -12,7 +13,19 @@ namespace Host
             options.CheckboxOff = "checkbox_off";
             options.LanguageMenu.items.AddRange(new[] { "English", "Japanese", "Korean" });
             options.LanguageMenu.gameObject.AddComponent<LanguageSelection>();
-            Under(options.GoogleSignIn, options.GoogleSignInLabel);
+            // The options list (hidden while an option's info shows) holds its toggles, info buttons and account buttons;
+            // each Google button is greyed out during the automatic sign-in.
+            Under(options.GoogleSignIn, options.GoogleSignInLabel, options.GoogleSignInButton);
+            Under(options.GoogleSignOut, options.GoogleSignOutButton);
+            Under(options.FacebookPublishing, options.FacebookPublishingAllow.transform, options.FacebookPublishingDisallow.transform);
+            Under(options.OptionsHolder, options.LanguageMenu.transform, options.GoogleSignIn.transform, options.GoogleSignOut.transform,
+                options.Facebook.transform, options.FacebookPublishing.transform);
+            var toggles = "Notifications Vibrations HighQuality HighEnvQuality InvertLayout AccelInvert AccelPress RealisticMode Tilt MuteMusic MuteSound Reflections0 Reflections1 Reflections2";
+            foreach (var handler in toggles.Split(' ').Select(t => "Option" + t).Concat(new[] { "BtnInfo1", "BtnInfo2", "BtnInfo3", "BtnInfo4" }))
+                Message(Widget<UISprite>(options.OptionsHolder, handler).gameObject, options, handler);
+            Messages(options, (Widget<UISprite>(options.InfoHolder, "InfoBack").gameObject, "BtnInfoBack"), (options.GoogleSignInButton.gameObject, "BtnGoogleSignIn"),
+                (options.GoogleSignOutButton.gameObject, "BtnGoogleSignOut"), (options.Facebook, "BtnFacebookDisconnect"),
+                (options.FacebookPublishingAllow, "BtnFacebookPublishing"), (options.FacebookPublishingDisallow, "BtnFacebookPublishing"));
 
             var atlases = new GameObject("LocalizationAtlases").AddComponent<LocalizationAtlasHelper>();
             atlases.transform.parent = options.transform.root;

@@ -98,6 +98,8 @@ namespace Host
             SetLevelPicker(windows.OfType<UserInterface.LevelPickerHelper>().First());
             SetOptions(windows.OfType<UserInterface.OptionsHelper>().First());
             SetLevelUp(windows.OfType<UserInterface.LevelUpHelper>().First());
+            SetMechanic(windows.OfType<UserInterface.MechanicHelper>().First());
+            SetFreeOffers(windows.OfType<UserInterface.StoreFreeOffersHelper>().First());
         }
 
         // The inspector values of each part, in Scenes.<part>.cs; a part with none leaves its method out.
@@ -111,6 +113,8 @@ namespace Host
         static partial void SetLevelPicker(UserInterface.LevelPickerHelper picker);
         static partial void SetOptions(UserInterface.OptionsHelper options);
         static partial void SetLevelUp(UserInterface.LevelUpHelper levelUp);
+        static partial void SetMechanic(UserInterface.MechanicHelper mechanic);
+        static partial void SetFreeOffers(UserInterface.StoreFreeOffersHelper offers);
 
         private static T Load<T>(string name)
         {

@@ -91,6 +91,7 @@ namespace Game.Tests
             EnterGame(GameModeType.TimeAttack, StageType.SimpleParking, setup: p => (p.Experience, p.PlayerLevel) = (100, 2));
             Drive("park");
             Do("tap WorldRecordOk OnClick");
+            Do("wait 8");
             for (var i = 0; i < 2; i++)
             {
                 Do("tap WindowFinish BtnRetry b");

@@ -51,6 +51,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FinishButtonsTakeNoTapWhileTheRunIsCountedAndThenLeaveItPaid()
+        {
+            EnterGame(GameModeType.TimeAttack, StageType.SimpleParking, setup: p => (p.Experience, p.PlayerLevel) = (100, 2));
+            var coins = Player.OwnedCoins;
+            Do("tap WindowStartTa BtnStart");
+            Do("park");
+            Do("tap WorldRecordOk OnClick");
+            Assert.Equal("BtnFinish does not show", Assert.Throws<System.InvalidOperationException>(() => Do("tap WindowFinish BtnFinish b")).Message);
+            Assert.Equal(SceneType.GameWindowFinish, Gui.ActiveScene);
+            Do("wait 8");
+            Do("tap WindowFinish BtnFinish b");
+            Assert.Equal((SceneType.Garage, coins + 100), (Menu.ActiveScene, Player.OwnedCoins));
+            Assert.Single(Player.Levels);
+        }
+
+        [Fact]
         public void BonusStarTakenIsPaidWithTheExtraStars()
         {
             EnterGame(GameModeType.LostInAction, StageType.AmazingMaze, setup: p => p.PlayerLevel = 5);
@@ -207,7 +223,8 @@ namespace Game.Tests
             Random.seed = 1;
             var shown = Enumerable.Range(0, 40).Select(_ => Finish.Show(true).MoveNext() ? Finish.TutorialLabel.text : "");
             Assert.True(shown.ToHashSet().SetEquals(texts));
-            Engine.Wait(2);
+            Finish.StartCoroutine(Finish.Show(true));
+            Do("wait 8");
             Do("tap WindowFinish BtnNext b");
             Drive("park", "Tutorial");
             Do("tap WindowFinish BtnNext b");

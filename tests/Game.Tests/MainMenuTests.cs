@@ -117,6 +117,11 @@ namespace Game.Tests
             Assert.Equal(coins + 100, player.OwnedCoins);
             Assert.True(player.GooglePlusOneDone);
 
+            // After the rate prompts settings.xml allows, the main menu offers Rate; the smasher ad shows where the settings say so.
+            player.RatingAttempts = 3;
+            Managers.Runner.Config.Settings.SmasherAd.ShowAd = true;
+            Do("tap MainMenu BottomButtonClick Profile");
+            Do("back");
             Assert.Contains("shown: Play-store page", Do("tap MainMenu BtnRate"));
             Assert.Equal(2, GoogleAndroid.RateCount);
             Assert.True(player.RatingCompleted);

@@ -75,6 +75,7 @@ namespace Game.Tests
             Do("tap MainMenu BottomButtonClick Settings");
             Assert.Contains("Options: Inverted  acceleration", Do("tap Options BtnInfo2"));
             Assert.True(Options.Info2_On.activeSelf && Options.InfoOnOffLabels.activeSelf && !Options.OptionsHolder.activeSelf);
+            Do("tap Options BtnInfoBack");
             Do("tap Options BtnInfo4");
             Assert.True(Options.Info4.activeSelf && !Options.Info2_On.activeSelf && !Options.InfoOnOffLabels.activeSelf);
             Assert.Contains("Options: Settings", Do("tap Options BtnInfoBack"));

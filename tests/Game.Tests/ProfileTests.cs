@@ -35,6 +35,9 @@ namespace Game.Tests
         public void RateAndTimeInGameAreSavedWhenTheGameQuits()
         {
             Start();
+            Managers.Profiles.Player.RatingAttempts = 3;
+            Do("tap MainMenu BottomButtonClick Profile");
+            Do("back");
             Do("tap MainMenu BtnRate");
             Do("wait 60");
             Do("quit");

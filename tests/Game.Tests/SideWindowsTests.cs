@@ -45,6 +45,7 @@ namespace Game.Tests
             var player = Managers.Profiles.Player;
             var coins = player.OwnedCoins;
             Assert.Contains("Facebook: Log in and get 200 coins", Do("tap MainMenu BottomButtonClick Facebook"));
+            Assert.Equal("BtnFacebookInvite does not show", Assert.Throws<InvalidOperationException>(() => Do("tap Facebook BtnFacebookInvite")).Message);
             Assert.Contains("Facebook: Welcome, Local Player! | Invite friends: 50 coins for each", Do("tap Facebook BtnFacebook"));
             Assert.Equal(coins + 200, player.OwnedCoins);
             Assert.True(Menu.Rating.IsVisible);
@@ -104,8 +105,18 @@ namespace Game.Tests
             Do("tap MainMenu BottomButtonClick Profile");
             Do("back");
             Do("tap ValetParkingIcon OnClick");
+            Assert.Throws<InvalidOperationException>(() => Do("tap MainMenu BottomButtonClick ValetParking"));
             Assert.Equal(SceneType.Quest, Menu.ActiveScene);
             Assert.True(Menu.ValetParking.TimerPanel.activeSelf);
+        }
+
+        /// <summary>Past the tutorial, once the job is due its icon takes the tap that opens it.</summary>
+        private static string OpenValet()
+        {
+            Managers.Profiles.Player.TutorialDone = true;
+            Managers.Profiles.Player.ValetParking.NextWork = DateTime.Now.AddSeconds(-1);
+            Do("wait 1");
+            return Do("tap MainMenu BottomButtonClick ValetParking");
         }
 
         [Fact]
@@ -117,7 +128,7 @@ namespace Game.Tests
             valet.LastWork = DateTime.Now.AddDays(-1);
             valet.CurrentStreak = 2;
             var previous = (runner.GameMode, runner.Car, runner.Stage, runner.Level);
-            Assert.Contains("ValetParking: 1 day ago | 2 days in a row | 150 | 100 / 500", Do("tap MainMenu BottomButtonClick ValetParking"));
+            Assert.Contains("ValetParking: 1 day ago | 2 days in a row | 150 | 100 / 500", OpenValet());
             var sprite = Menu.ValetParking.CarImage.spriteName;
 
             Do("tap ValetParking BtnStartMission");
@@ -136,7 +147,7 @@ namespace Game.Tests
             var valet = Managers.Profiles.Player.ValetParking;
             valet.LastWork = DateTime.Now.AddDays(-3);
             valet.CurrentStreak = 4;
-            Assert.Contains("3 days ago | 0 days in a row", Do("tap MainMenu BottomButtonClick ValetParking"));
+            Assert.Contains("3 days ago | 0 days in a row", OpenValet());
             Do("tap ValetParking BtnStartMission");
             Assert.Equal(1, valet.CurrentStreak);
         }
@@ -149,7 +160,7 @@ namespace Game.Tests
             {
                 Start();
                 Do("wait " + i);
-                Do("tap MainMenu BottomButtonClick ValetParking");
+                OpenValet();
                 Do("tap ValetParking BtnStartMission");
                 levels.Add(Managers.Runner.Level);
             }
