@@ -422,7 +422,6 @@ namespace Management
                     // removed, unlike a hard crash, which is caught on the next launch.
                     Wrappers[wn].IsInitialized = false;
                     UpdateAdCheck((byte)Wrappers[wn].AdNetwork, 255, false);
-                    Plugins.Google.Analytics.GoogleAnalytics.SendEvent("AdErrors", "Initialization", Wrappers[wn].AdNetwork.ToString(), 0);
                 }
             }
         }

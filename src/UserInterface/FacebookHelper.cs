@@ -47,9 +47,15 @@ namespace UserInterface
 
             // Both state views start hidden so neither flashes before RefreshPanels knows whether
             // a Facebook session exists.
-            this.LoginButton.SetActive(false);
+            if (this.LoginButton != null)
+            {
+                this.LoginButton.SetActive(false);
+            }
 
-            this.LoggedInPanel.SetActive(false);
+            if (this.LoggedInPanel != null)
+            {
+                this.LoggedInPanel.SetActive(false);
+            }
         }
 
         #region Methods
@@ -86,6 +92,7 @@ namespace UserInterface
             if (!AppFacebooks.Initialized)
             {
                 // Подписка к событию инициализации
+                AppFacebooks.OnInitialize -= this.AppFacebookOnOnInitialize;
                 AppFacebooks.OnInitialize += this.AppFacebookOnOnInitialize;
             }
             else
@@ -179,8 +186,8 @@ namespace UserInterface
             AppFacebooks.OnInitialize -= this.AppFacebookOnOnInitialize;
 
             // Unsubscribing first keeps a repeated initialize event from refreshing this page
-            // again; Refresh subscribes again on every Show before init, so each Show adds one
-            // more handler.
+            // again; Refresh drops an earlier subscription before it subscribes, so each Show
+            // before init leaves one handler.
             this.RefreshPanels();
         }
 

@@ -647,10 +647,11 @@ namespace UserInterface
                 AppFacebooks.PermisionQuestionCallback(
                     b =>
                     {
+                        button.SetActive(true);
                         this.FacebookPublishingAllow.SetActive(AppFacebooks.StoryState == -1);
                         this.FacebookPublishingDisallow.SetActive(AppFacebooks.StoryState == 1);
-                        button.SetActive(true);
                     });
+                return;
             }
             else if (AppFacebooks.StoryState == 1)
             {

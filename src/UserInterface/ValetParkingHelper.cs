@@ -178,6 +178,7 @@ namespace UserInterface
             else
             {
                 Managers.Profiles.Player.ValetParking.CurrentStreak = 0;
+                _lastMissionSpan = TimeSpan.MaxValue;
             }
 
             Managers.Runner.ValetParkingPaycheck = Managers.Runner.Config.Settings.ValetParking.Paycheck;
@@ -261,7 +262,8 @@ namespace UserInterface
             SetupNextWork();
 
             // The streak grows only if the last job was on an earlier day; a second job the same
-            // day adds nothing. This relies on Refresh having set the span.
+            // day adds nothing, and a first job counts as one after a break. This relies on Refresh
+            // having set the span.
             if (_lastMissionSpan.TotalDays > 0)
                 Managers.Profiles.Player.ValetParking.CurrentStreak++;
             

@@ -25,6 +25,9 @@ public class FBResult
 public static class FB
 {
     public static bool PublishGranted = true;
+    /// <summary>The user leaves the next login dialog open until AnswerDialog.</summary>
+    public static bool AnswerLater;
+    private static System.Action _openDialog;
     private const string LocalUserId = "100000000000001", LocalUserName = "Local Player";
     private static readonly string[] DefaultFriends = { "100000000000002", "100000000000003", "100000000000004" };
     /// <summary>The friends the user picks in the request dialog when none are named.</summary>
@@ -41,6 +44,8 @@ public static class FB
     internal static void ResetState()
     {
         PublishGranted = true;
+        AnswerLater = false;
+        _openDialog = null;
         Friends.Clear();
         Friends.AddRange(DefaultFriends);
         Permissions.Clear();
@@ -63,6 +68,12 @@ public static class FB
     /// <summary>scope: comma-separated permissions. Text: {"is_logged_in","user_id","granted_permissions"}.</summary>
     public static void Login(string scope = "", FacebookDelegate callback = null)
     {
+        if (AnswerLater)
+        {
+            AnswerLater = false;
+            _openDialog = () => Login(scope, callback);
+            return;
+        }
         Dialog();
         IsLoggedIn = true;
         UserId = LocalUserId;
@@ -72,6 +83,13 @@ public static class FB
         var result = new FBResult();
         result.Text = JsonSerializer.Serialize(new { is_logged_in = IsLoggedIn, user_id = UserId, granted_permissions = Permissions });
         callback?.Invoke(result);
+    }
+
+    public static void AnswerDialog()
+    {
+        var dialog = _openDialog;
+        _openDialog = null;
+        dialog?.Invoke();
     }
 
     public static void Logout()

@@ -32,16 +32,20 @@ public class HZInterstitialAd
     }
 }
 
-/// <summary>A fetched video is available until shown; show plays it to the end ("show", "incentivized_result_complete", "hide").</summary>
+/// <summary>
+/// A fetched video is available until shown; show plays it to the end ("show", "incentivized_result_complete", "hide"),
+/// or the user skips it (SkipVideo: "incentivized_result_incomplete").
+/// </summary>
 public class HZIncentivizedAd
 {
+    public static bool SkipVideo;
     public delegate void AdDisplayListener(string state, string tag);
     private static AdDisplayListener _listener;
     private static readonly HashSet<string> Fetched = new HashSet<string>();
 
     public static void setDisplayListener(AdDisplayListener listener) { _listener = listener; }
 
-    internal static void ResetState() { _listener = null; Fetched.Clear(); }
+    internal static void ResetState() { _listener = null; Fetched.Clear(); SkipVideo = false; }
 
     public static void fetch(string tag)
     {
@@ -57,7 +61,7 @@ public class HZIncentivizedAd
         if (!Fetched.Remove(tag)) { _listener?.Invoke("failed", tag); return; }
         UnityEngine.Engine.Show("HeyZap video");
         _listener?.Invoke("show", tag);
-        _listener?.Invoke("incentivized_result_complete", tag);
+        _listener?.Invoke(SkipVideo ? "incentivized_result_incomplete" : "incentivized_result_complete", tag);
         _listener?.Invoke("hide", tag);
     }
 }

@@ -145,6 +145,10 @@ namespace Game.Tests
             Do("tap MainMenu BottomButtonClick StoreFreeOffers");
             Do("tap StoreFreeOffers BtnWatchVideo");
             Assert.Equal(Managers.Runner.Config.Settings.Advertising.VideoReward, Player.OwnedStars);
+
+            HZIncentivizedAd.SkipVideo = true;
+            W(HeyZap).ShowVideo(VideoType.Repair);
+            Assert.True(W(HeyZap).IsVideoAvailable(VideoType.Repair));
         }
 
         [Fact]

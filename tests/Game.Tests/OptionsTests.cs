@@ -129,7 +129,10 @@ namespace Game.Tests
             Assert.Equal(-1, AppFacebooks.StoryState);
             Assert.True(Options.FacebookPublishingAllow.activeSelf && !Options.FacebookPublishingDisallow.activeSelf);
             FB.PublishGranted = true;
+            FB.AnswerLater = true;
             Do("tap Options BtnFacebookPublishing FacebookPublishingAllow");
+            Assert.False(Options.FacebookPublishingAllow.activeSelf || Options.FacebookPublishingDisallow.activeSelf);
+            FB.AnswerDialog();
             Assert.Equal(1, AppFacebooks.StoryState);
             Assert.True(Options.FacebookPublishingDisallow.activeSelf && !Options.FacebookPublishingAllow.activeSelf);
             Do("tap Options BtnFacebookPublishing FacebookPublishingDisallow");

@@ -55,13 +55,18 @@ namespace Management.Advertisement
         }
 
         /// <summary>
-        /// Only a completed view pays. The next video is fetched right after so one stays cached.
+        /// Only a completed view pays. The next video is fetched right after, also after a skipped
+        /// or failed one, so one stays cached.
         /// </summary>
         private void RewardedVideoListener(string adState, string tag)
         {
             if (adState.Equals("incentivized_result_complete"))
             {
                 AdvertCompleted(_lastVideo, 0);
+                HZIncentivizedAd.fetch("default");
+            }
+            else if (adState.Equals("incentivized_result_incomplete") || adState.Equals("failed"))
+            {
                 HZIncentivizedAd.fetch("default");
             }
         }
