@@ -26,10 +26,10 @@ namespace Host
             Under(finish.WatchVideo, finish.WatchVideoReward);
             Under(finish.GoogleLeaderboardsPanel, finish.GoogleTotalPoints, finish.GoogleLevelPoints);
             Under(finish.Times.Parent, finish.Times.Time, finish.Times.WorldRecord);
-            var s = finish.SuccessPanels;
-            foreach (var row in new[] { s.RewardWorldsBest, s.RewardTotal, s.RewardLevel, s.RewardExtras, s.ExpTotal, s.ExpLevel, s.ExpBestTime, s.ExpFirstTry, s.ExpExtras })
+            var successPanels = finish.SuccessPanels;
+            foreach (var row in new[] { successPanels.RewardWorldsBest, successPanels.RewardTotal, successPanels.RewardLevel, successPanels.RewardExtras, successPanels.ExpTotal, successPanels.ExpLevel, successPanels.ExpBestTime, successPanels.ExpFirstTry, successPanels.ExpExtras })
             {
-                Under(s.Parent, row.Parent.transform);
+                Under(successPanels.Parent, row.Parent.transform);
                 Under(row.Parent, row.Title, row.Amount);
             }
 
@@ -42,10 +42,10 @@ namespace Host
             }
 
             // The popup's, the tiles' and the window's buttons send their messages to the window, as NGUI's UIButtonMessage does.
-            var b = finish.Buttons;
+            var buttons = finish.Buttons;
             Messages(finish, (recordOk, "BtnWorldRecordOk"), (finish.FailureFlashback.Button.gameObject, "BtnFlashback"),
-                (finish.FailureSkipLevel.Button.gameObject, "BtnSkipLevel"), (b.Next, "BtnNext"), (b.Retry, "BtnRetry"), (b.StartAgain, "BtnStartAgain"),
-                (b.Finish, "BtnFinish"), (b.CarUpgrade, "BtnCarUpgrade"), (finish.WatchVideo, "BtnWatchVideo"), (finish.GoogleLeaderboardsPanel, "BtnGoogleLeaderboards"));
+                (finish.FailureSkipLevel.Button.gameObject, "BtnSkipLevel"), (buttons.Next, "BtnNext"), (buttons.Retry, "BtnRetry"), (buttons.StartAgain, "BtnStartAgain"),
+                (buttons.Finish, "BtnFinish"), (buttons.CarUpgrade, "BtnCarUpgrade"), (finish.WatchVideo, "BtnWatchVideo"), (finish.GoogleLeaderboardsPanel, "BtnGoogleLeaderboards"));
 
             Stars(finish.LevelProgressTa, 3);
             Stars(finish.LevelProgressFr, 5);

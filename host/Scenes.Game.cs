@@ -9,8 +9,8 @@ namespace Host
     {
         static partial void SetGameGui(AppGameGui gui)
         {
-            var g = gui.GameGui;
-            foreach (var window in new UserInterfaceHelper[] { g.WindowStartTa, g.WindowStartFr, g.WindowStartLia, g.WindowStartVp, gui.Pause, gui.Controls,
+            var gameGui = gui.GameGui;
+            foreach (var window in new UserInterfaceHelper[] { gameGui.WindowStartTa, gameGui.WindowStartFr, gameGui.WindowStartLia, gameGui.WindowStartVp, gui.Pause, gui.Controls,
                                                                  gui.Mechanic, gui.Store, gui.StoreStars, gui.StoreCoins, gui.StoreFreeOffers, gui.Tutorial, gui.Flashback })
             {
                 InPanel(window);

@@ -401,8 +401,8 @@ namespace Management
             foreach (var wn in myWrappers)
             {
                 // Включена ли реклама в этой рекламной сети.
-                var adNetworkLog = CheckAdNetwork((byte)Wrappers[wn].AdNetwork, 255);
-                if (Wrappers[wn].IsInitialized || !adNetworkLog)
+                var adNetworkEnabled = CheckAdNetwork((byte)Wrappers[wn].AdNetwork, 255);
+                if (Wrappers[wn].IsInitialized || !adNetworkEnabled)
                 {
                     continue;
                 }

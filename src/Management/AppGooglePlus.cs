@@ -39,9 +39,9 @@ namespace Management
 					// The flag is read before it is set below, so it means "signed in before". The
 					// first-time event fires only for automatic sign-in, and the reward fires on
 					// the first successful sign-in of any kind.
-					var signInFirstTime = UserInterface.UserInterfaceHelper.Managers.Profiles.Player.GooglePlusSingInDone;
+					var signedInBefore = UserInterface.UserInterfaceHelper.Managers.Profiles.Player.GooglePlusSingInDone;
 
-					if (autoSignIn && !signInFirstTime)
+					if (autoSignIn && !signedInBefore)
 					{
 						// лог события: при автологине первый раз
 						GoogleAnalytics.SendEvent("social", "G+", "sign_in_firsttime", 1);
@@ -51,7 +51,7 @@ namespace Management
 
 					UserInterface.UserInterfaceHelper.Managers.Profiles.Player.GooglePlusAutoSignIn = true;
 
-					if (!signInFirstTime)
+					if (!signedInBefore)
 					{
 						// единоразовая награда
 						UserInterface.UserInterfaceHelper.Managers.Profiles.ActionEarn(

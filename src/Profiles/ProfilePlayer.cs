@@ -202,9 +202,9 @@ namespace Profiles
                 var e = new LevelUpEventArgs(PlayerLevel, nextLevel);
                 PlayerLevel = nextLevel;
 
-                var am = UnityEngine.Object.FindObjectOfType(typeof(AppBaseMenu)) as AppBaseMenu;
-                if (am != null)
-                    am.SendMessage("PlayerOnLevelUp", e, SendMessageOptions.DontRequireReceiver);
+                var menu = UnityEngine.Object.FindObjectOfType(typeof(AppBaseMenu)) as AppBaseMenu;
+                if (menu != null)
+                    menu.SendMessage("PlayerOnLevelUp", e, SendMessageOptions.DontRequireReceiver);
             }
         }
 

@@ -328,10 +328,10 @@ namespace UserInterface
             // In the tutorial, skipping is offered after a failure that is not on the last level,
             // from the third attempt on or once there is any progress. Attempt 3 with no progress
             // qualifies.
-            var alreadySkipped = (RunInfo.ParkFailure) && (!RunInfo.LastLevel)
+            var showSkipOption = (RunInfo.ParkFailure) && (!RunInfo.LastLevel)
                                  && ((RunInfo.Attempt > 2) || (RunInfo.ProgressOld + RunInfo.ProgressNew > 0));
 
-            FailureSkipLevel.Reset(alreadySkipped ? GameGuiFailure.FailureTileState.Enabled
+            FailureSkipLevel.Reset(showSkipOption ? GameGuiFailure.FailureTileState.Enabled
                                                     : GameGuiFailure.FailureTileState.Gray, 0, 0, false);
 
             switch (RunInfo.ParkAction)
@@ -353,7 +353,7 @@ namespace UserInterface
 
                 case GameRunInfo.ParkActionType.Crashed:
                     Title.text = GameLocalization.Game.Finish.TitleCrashed;
-                    if (alreadySkipped)
+                    if (showSkipOption)
                     {
                         TutorialLabel.text = GameLocalization.Game.Tutorial.Skip;
                     }
@@ -395,7 +395,7 @@ namespace UserInterface
             {
                 // The original volume is kept here and restored after the reward animation, which
                 // is muted when the profile mutes sound.
-                var v = PointsSound.volume;
+                var originalVolume = PointsSound.volume;
                 if (Managers.Profiles.Options.Sound.MuteSound)
                     PointsSound.volume = 0f;
 
@@ -583,7 +583,7 @@ namespace UserInterface
                         AppRunner.Rate(AppRunner.RatingSystemStarterType.ParkingWonStreak);
                 }
 
-                PointsSound.volume = v;
+                PointsSound.volume = originalVolume;
             }
 
             else if ((RunInfo.StageType == AppRunner.StageType.Tutorial) &&

@@ -27,13 +27,13 @@ public class GarageBottomMenu
     {
         // A car counts as owned only when the profile holds an entry for it; every button but Cars
         // depends on that.
-        var isSelected = Management.AppRunner.CarInfo.Owned != null;
+        var isOwned = Management.AppRunner.CarInfo.Owned != null;
         // Upgrades stay off for RotaDuga even when owned, since that car is created with every
         // upgrade already at 3.
-        BtnUpgrades.IsEnabled = isSelected && Management.AppRunner.CarInfo.Type != (int)Management.AppRunner.CarType.RotaDuga;
-        BtnCustomization.IsEnabled = isSelected;
-        BtnMechanic.IsEnabled = isSelected;
-        BtnDrive.IsEnabled = isSelected;
+        BtnUpgrades.IsEnabled = isOwned && Management.AppRunner.CarInfo.Type != (int)Management.AppRunner.CarType.RotaDuga;
+        BtnCustomization.IsEnabled = isOwned;
+        BtnMechanic.IsEnabled = isOwned;
+        BtnDrive.IsEnabled = isOwned;
     }
 }
 

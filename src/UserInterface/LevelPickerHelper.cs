@@ -89,7 +89,7 @@ namespace UserInterface
             // again.
             PrefabTile.SetActive(true);
 
-            var nTransform = Table.transform;
+            var tableTransform = Table.transform;
             var count = Managers.Runner.GameMode == AppRunner.GameModeType.LostInAction ? stage.Maze.Count : stage.Levels.Count;
             // Up to three levels that are unplayed or have no progress can be open at once; each
             // one found uses up one slot.
@@ -97,7 +97,7 @@ namespace UserInterface
             for (var i = 1; i <= count; i++)
             {
                 var newTile = Instantiate(PrefabTile) as GameObject;
-                newTile.transform.parent = nTransform;
+                newTile.transform.parent = tableTransform;
                 newTile.name = "Level_" + i;
                 newTile.transform.localPosition = Vector3.zero;
                 newTile.transform.localScale = Vector3.one;

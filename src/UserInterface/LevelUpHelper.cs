@@ -186,10 +186,10 @@ namespace UserInterface
             GiftChoosen.gameObject.SetActive(false);
 
             UISprite[] spr = new UISprite[3] { Gift1, Gift2, Gift3 };
-            foreach (var i in spr)
+            foreach (var gift in spr)
             {
-                i.spriteName = GiftUnpacked;
-                i.MakePixelPerfect();
+                gift.spriteName = GiftUnpacked;
+                gift.MakePixelPerfect();
             }
 
             GiftsRemained.text = String.Format(GameLocalization.LevelUp.GiftsRemain, _gifts);

@@ -171,7 +171,7 @@ namespace UserInterface
             var car = OwnedCar;
             var added = car.MaxFuel - car.CurrentFuel;
             car.CurrentFuel = car.MaxFuel;
-            Repaired(ToolbarHelper.ToolbarFloatType.Fuel, added);
+            Serviced(ToolbarHelper.ToolbarFloatType.Fuel, added);
             Toolbar.StartCoroutine(Toolbar.AnimateFuel());
         }
 
@@ -180,11 +180,11 @@ namespace UserInterface
             var car = OwnedCar;
             var removed = car.CurrentDamage;
             car.CurrentDamage = 0;
-            Repaired(ToolbarHelper.ToolbarFloatType.Damage, -removed);
+            Serviced(ToolbarHelper.ToolbarFloatType.Damage, -removed);
             Toolbar.StartCoroutine(Toolbar.AnimateDamage());
         }
 
-        private void Repaired(ToolbarHelper.ToolbarFloatType floatType, int change)
+        private void Serviced(ToolbarHelper.ToolbarFloatType floatType, int change)
         {
             Managers.Profiles.Save(true, false);
             Toolbar.AnimateToolbarFloatText(floatType, change);

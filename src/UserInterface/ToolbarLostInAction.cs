@@ -48,8 +48,7 @@ namespace UserInterface
                 starObject.transform.localPosition = new Vector3(i * interval, 0f, 0f);
                 starObject.transform.localScale = Vector3.one;
                 starObject.SetActive(true);
-                UISprite starSprite = starObject.GetComponent<UISprite>();
-                _bonusStars.Add(starSprite);
+                _bonusStars.Add(starObject.GetComponent<UISprite>());
             }
         }
 

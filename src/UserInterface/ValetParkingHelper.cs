@@ -193,8 +193,8 @@ namespace UserInterface
 
             if (Managers.Profiles.Player.ValetParking.LastWork.HasValue)
             {
-                var mins = DateTime.Now - Managers.Profiles.Player.ValetParking.LastWork.Value;
-                var hours = Mathf.FloorToInt((float)mins.TotalHours);
+                var sinceLastWork = DateTime.Now - Managers.Profiles.Player.ValetParking.LastWork.Value;
+                var hours = Mathf.FloorToInt((float)sinceLastWork.TotalHours);
                 // Under 24 hours shows whole hours ago, otherwise whole days ago, both rounded
                 // down.
                 if (hours < 24)
@@ -204,7 +204,7 @@ namespace UserInterface
 
                 else
                 {
-                    var days = Mathf.FloorToInt((float)mins.TotalDays);
+                    var days = Mathf.FloorToInt((float)sinceLastWork.TotalDays);
                     Value1.text = string.Format("{0} {1}", days, GameLocalization.Game.ValetParking.GetDayAgo(days));
                 }
             }

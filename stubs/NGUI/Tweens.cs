@@ -43,11 +43,11 @@ public abstract class UITweener : MonoBehaviour
     private void Sample(float factor)
     {
         float f = Math.Clamp(factor, 0f, 1f);
-        const float half = (float)(Math.PI * 0.5);
+        const float halfPi = (float)(Math.PI * 0.5);
         switch (method)
         {
-            case Method.EaseIn: f = 1f - (float)Math.Sin(half * (1f - f)); break;
-            case Method.EaseOut: f = (float)Math.Sin(half * f); break;
+            case Method.EaseIn: f = 1f - (float)Math.Sin(halfPi * (1f - f)); break;
+            case Method.EaseOut: f = (float)Math.Sin(halfPi * f); break;
             case Method.EaseInOut: f = f - (float)Math.Sin(f * 2f * Math.PI) / (float)(2 * Math.PI); break;
         }
         OnUpdate(f);

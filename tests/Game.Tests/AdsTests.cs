@@ -14,7 +14,7 @@ namespace Game.Tests
 {
     public class AdsTests : GameTest
     {
-        private static AdvertisementWrapper W(AdNetworkType network) => GetInstance().Wrappers.Single(w => w.AdNetwork == network);
+        private static AdvertisementWrapper Wrapper(AdNetworkType network) => GetInstance().Wrappers.Single(w => w.AdNetwork == network);
 
         private static bool Banner => IsBannerVisible();
 
@@ -45,13 +45,13 @@ namespace Game.Tests
         public void InitializeRanksPrioritiesStartsNetworksOnceAndTheWindowOpensWithoutAnAd()
         {
             StartWith((Tappx, 1, 0), (AdMob, 2, 1), (AdNetworkType.Vungle, 0, 0));
-            Assert.False(W(AdNetworkType.Vungle).gameObject.activeSelf || W(HeyZap).gameObject.activeSelf);
-            Assert.True(W(Tappx).IsInitialized && W(AdMob).IsInitialized);
+            Assert.False(Wrapper(AdNetworkType.Vungle).gameObject.activeSelf || Wrapper(HeyZap).gameObject.activeSelf);
+            Assert.True(Wrapper(Tappx).IsInitialized && Wrapper(AdMob).IsInitialized);
             ShowAd(AdType.Banner);
-            Assert.True(W(Tappx).IsVisible && !W(AdMob).IsVisible);
+            Assert.True(Wrapper(Tappx).IsVisible && !Wrapper(AdMob).IsVisible);
 
             GetInstance().Initialize(Managers.Runner.Config.Settings.Advertising, 1);
-            Assert.False(W(AdNetworkType.Vungle).gameObject.activeSelf);
+            Assert.False(Wrapper(AdNetworkType.Vungle).gameObject.activeSelf);
 
             ShowAd(AdType.Fullscreen);
             ShowFullscreenAd(SceneType.Settings);
@@ -147,8 +147,8 @@ namespace Game.Tests
             Assert.Equal(Managers.Runner.Config.Settings.Advertising.VideoReward, Player.OwnedStars);
 
             HZIncentivizedAd.SkipVideo = true;
-            W(HeyZap).ShowVideo(VideoType.Repair);
-            Assert.True(W(HeyZap).IsVideoAvailable(VideoType.Repair));
+            Wrapper(HeyZap).ShowVideo(VideoType.Repair);
+            Assert.True(Wrapper(HeyZap).IsVideoAvailable(VideoType.Repair));
         }
 
         [Fact]
@@ -173,9 +173,9 @@ namespace Game.Tests
             File.Create(Folder + "a_8_3").Dispose();
             Start();
             Assert.False(File.Exists(Folder + "a_8_3"));
-            Assert.Contains(Player.Ads, a => a.AdNetwork == 8 && a.AdType == 3 && !a.Enabled);
+            Assert.Contains(Player.Ads, a => a.AdNetwork == (byte)AdMob && a.AdType == (byte)AdType.Banner && !a.Enabled);
             ShowAd(AdType.Banner);
-            Assert.True(W(Tappx).IsVisible && !W(AdMob).IsVisible);
+            Assert.True(Wrapper(Tappx).IsVisible && !Wrapper(AdMob).IsVisible);
         }
     }
 }

@@ -52,7 +52,7 @@ namespace Game.Tests
             Engine.Wait(1);
             Do("tap LevelUp BtnGetRewardClick Button");
             var player = Managers.Profiles.Player;
-            var f = player.UnlockedFeatures;
+            var features = player.UnlockedFeatures;
             var rolls = new HashSet<int>();
             while (rolls.Count < 100)
             {
@@ -65,9 +65,9 @@ namespace Game.Tests
                     continue;
                 }
 
-                var before = new[] { player.OwnedStars, player.OwnedCoins, f.FreeFlashbacks, f.FreeRefuels, f.FreeRepairs, f.FreeSkipLevel };
+                var before = new[] { player.OwnedStars, player.OwnedCoins, features.FreeFlashbacks, features.FreeRefuels, features.FreeRepairs, features.FreeSkipLevel };
                 Host.Program.Tap("LevelUp", "BtnGift1", null);
-                var after = new[] { player.OwnedStars, player.OwnedCoins, f.FreeFlashbacks, f.FreeRefuels, f.FreeRepairs, f.FreeSkipLevel };
+                var after = new[] { player.OwnedStars, player.OwnedCoins, features.FreeFlashbacks, features.FreeRefuels, features.FreeRepairs, features.FreeSkipLevel };
                 Assert.True(after.Zip(before, (a, b) => a - b).Count(d => d > 0) == 1, "roll " + roll);
                 if (roll == 5)
                 {
