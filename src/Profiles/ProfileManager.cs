@@ -342,7 +342,7 @@ namespace Profiles
                     // Score = (1 - best / (third-place time + normal difficulty seconds)) * 1000,
                     // rounded. For example, a best of 30 against 40 + 20 gives (1 - 0.5) * 1000 =
                     // 500; slower than the limit gives a negative score.
-                    Player.Levels[i].LeaderboardsScore = Mathf.RoundToInt((1f - (Player.Levels[i].BestTime * 1f) / (time.Third + AppRunner.GameConfig.DifficultyNormalSeconds)) * 1000);
+                    Player.Levels[i].LeaderboardsScore = Mathf.RoundToInt((1f - Player.Levels[i].BestTime / (time.Third + AppRunner.GameConfig.DifficultyNormalSeconds)) * 1000);
                 }
             }
         }
