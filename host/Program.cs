@@ -43,8 +43,8 @@ namespace Host
         }
 
         /// <summary>
-        /// Runs one input line: tap, back, pause, resume, wait, park, crash, slow or quit. The frames
-        /// that follow let the switch between windows finish.
+        /// Runs one input line: tap, back, pause, resume, wait, park, crash, slow, waypoint, bonus,
+        /// penalty, powerup, drive or quit. The frames that follow let the switch between windows finish.
         /// </summary>
         public static void Execute(string line)
         {

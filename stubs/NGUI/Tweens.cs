@@ -4,8 +4,8 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
-    public enum Style { Once, Loop, PingPong }
+    public enum Method { Linear, EaseOut }
+    public enum Style { Once, PingPong }
 
     public Method method = Method.Linear;
     public Style style = Style.Once;
@@ -18,11 +18,7 @@ public abstract class UITweener : MonoBehaviour
     {
         float delta = Time.deltaTime;
         _factor += (duration > 0f ? delta / duration : 1f) * _direction;
-        if (style == Style.Loop && _factor > 1f)
-        {
-            _factor -= (float)Math.Floor(_factor);
-        }
-        else if (style == Style.PingPong && (_factor > 1f || _factor < 0f))
+        if (style == Style.PingPong && (_factor > 1f || _factor < 0f))
         {
             _factor = _factor > 1f ? 2f - _factor : -_factor;
             _direction = -_direction;
@@ -46,9 +42,7 @@ public abstract class UITweener : MonoBehaviour
         const float halfPi = (float)(Math.PI * 0.5);
         switch (method)
         {
-            case Method.EaseIn: f = 1f - (float)Math.Sin(halfPi * (1f - f)); break;
             case Method.EaseOut: f = (float)Math.Sin(halfPi * f); break;
-            case Method.EaseInOut: f = f - (float)Math.Sin(f * 2f * Math.PI) / (float)(2 * Math.PI); break;
         }
         OnUpdate(f);
     }

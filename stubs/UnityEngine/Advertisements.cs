@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine.Advertisements
 {
-    public enum ShowResult { Failed, Skipped, Finished }
+    public enum ShowResult { Failed, Finished }
 
     public class ShowOptions
     {
@@ -13,7 +13,7 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public enum DebugLevel { None = 0, Error = 1, Warning = 2, Info = 4, Debug = 8 }
+        public enum DebugLevel { None = 0, Error = 1 }
 
         private static bool _initialized;
 
